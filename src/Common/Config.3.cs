@@ -1,0 +1,26 @@
+using Newtonsoft.Json;
+using Prism.Mvvm;
+using System.Threading.Tasks;
+
+namespace WelleTia.Common
+{
+    public partial class Config
+    {
+        public static bool ReadConfig(string path,string file)
+        {
+            Task<bool> res = Task.Run(() =>
+               {
+                   var s = GetJson(path);
+
+                   user = s;
+
+                   SaveParam(file,"");
+                   return true;
+               });
+
+            // Blocks the caller until loading finishes; any failure is rethrown as
+            // AggregateException.
+            return res.Result;
+        }
+    }
+}

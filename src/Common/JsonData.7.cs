@@ -1,0 +1,14 @@
+using WelleTia.Common.Mouse;
+using WelleTia.ViewModel.Panel;
+
+
+
+
+namespace WelleTia.Common
+{
+    public static partial class JsonData
+    {
+
+    }
+
+}
