@@ -9,7 +9,7 @@ namespace WelleTia {
 	public class CZNotification {
         private static List<CZNoti> notifications = new List<CZNoti>();
 
-		public static void Add(string name, Action<object> action) {
+		public static void Add(string name, Action<dynamic> action) {
             notifications.Add(new CZNoti(name, action));
 		}
 

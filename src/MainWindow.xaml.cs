@@ -17,7 +17,6 @@ using System.Threading;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
-using SyvarenDriver.Common.View;
 using MessageBoxDemo.Components;
 using Microsoft.Win32;
 
@@ -574,6 +573,11 @@ namespace WelleTia
 			this.Dispatcher.Invoke(() =>{
 				Config.isReadFwVer = true;
 				stack_left.Visibility = Visibility.Visible;
+				Img_Connect.Visibility = Visibility.Visible;
+				// The battery level is shown only on a wireless link.
+				Img_Battery.Visibility = Config.isWirelessConnect ? Visibility.Visible : Visibility.Hidden;
+				Lbl_BatteryValue.Visibility = Img_Battery.Visibility;
+				Lbl_BatteryValue.Content = Config.batteryLevel + "%";
 				Btn_OK.Visibility = Visibility.Visible;
 				Btn_Default.Visibility = Visibility.Visible;
 				list_box.IsEnabled = true;

@@ -18,7 +18,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using static WelleTia.Common.HidDrive;
-using WelleTia.usercontrol;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
 using File = System.IO.File;

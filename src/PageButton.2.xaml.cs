@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using HandyControl.Controls;
-using HandyControl.Data;
 
 namespace WelleTia {
     /// <summary>

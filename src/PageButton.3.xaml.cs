@@ -1,12 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Syvaren_Driver.Params;
-using HandyControl.Properties.Langs;
 using System.Windows.Threading;
-using Syvaren_Driver.Command;
 using WelleTia.Common;
-using WelleTia.Lib;
 using Microsoft.CSharp;
 using System.Windows.Forms;
 using CheckBox = System.Windows.Controls.CheckBox;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using WelleTia.Common;
 using HandyControl.Controls;
-using HandyControl.Tools.Extension;
 using System.Security.Policy;
 
 namespace WelleTia

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using WelleTia.Common;
 using HandyControl.Controls;
-using std;
-using WelleTia.Util;
 
 namespace WelleTia
 {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 
@@ -30,9 +31,12 @@ namespace WelleTia
             StackPanel layout = new StackPanel();
 
             StackPanel buttonPanel = new StackPanel { Orientation = Orientation.Horizontal };
+            // Each key shows its slot's title, with KeySet's mapping of tags to slots.
+            Dictionary<string, string> slots = new Dictionary<string, string> { { "1", "left" }, { "2", "right" }, { "3", "wheel_click" }, { "6", "key_5" }, { "7", "key_4" }, { "8", "dpi_key" } };
             foreach (string tag in new string[] { "1", "2", "3", "8", "6", "7" })
             {
                 Button keyButton = new Button { Tag = tag, Content = new TextBlock() };
+                ((TextBlock)keyButton.Content).SetBinding(TextBlock.TextProperty, slots[tag] + ".title");
                 keyButton.Click += Button_Click;
                 keyButton.MouseEnter += Button_MouseEnter;
                 keyButton.MouseLeave += Button_MouseLeave;
@@ -65,12 +69,17 @@ namespace WelleTia
 
             list_record = new ListBox();
             list_record.SelectionChanged += list_record_SelectionChanged;
+            list_record.SetBinding(ItemsControl.ItemsSourceProperty, new Binding());
+            list_record.DisplayMemberPath = "title";
             layout.Children.Add(list_record);
 
             tabview = new StackPanel { Visibility = Visibility.Hidden };
+            tabview.MouseUp += TabControl_MouseUp;
 
             list_box = new ListBox();
             list_box.SelectionChanged += list_box_SelectionChanged;
+            list_box.SetBinding(ItemsControl.ItemsSourceProperty, new Binding());
+            list_box.DisplayMemberPath = "name";
             tabview.Children.Add(list_box);
 
             custom = new StackPanel { Orientation = Orientation.Horizontal, Visibility = Visibility.Hidden };
@@ -93,6 +102,10 @@ namespace WelleTia
             combo_Macros = new HandyControl.Controls.ComboBox();
             combo_Macros.SelectionChanged += combo_Macros_SelectionChanged;
             tabview.Children.Add(combo_Macros);
+            Label macroLink = new Label { Tag = "1" };
+            macroLink.SetResourceReference(ContentProperty, "button_macro_link");
+            macroLink.MouseDown += Label_MouseDown;
+            tabview.Children.Add(macroLink);
 
             StackPanel macroModes = new StackPanel();
             radio_default = new RadioButton { Tag = "0" };
@@ -112,6 +125,7 @@ namespace WelleTia
 
             StackPanel launchPanel = new StackPanel();
             radio_cmd = new RadioButton();
+            radio_cmd.SetResourceReference(ContentProperty, "button_run_program");
             radio_cmd.Checked += RadioButton_Checked;
             launchPanel.Children.Add(radio_cmd);
             text_exe = new HandyControl.Controls.TextBox();
@@ -120,6 +134,7 @@ namespace WelleTia
             button_exe.Click += Button_Click_1;
             launchPanel.Children.Add(button_exe);
             radio_url = new RadioButton();
+            radio_url.SetResourceReference(ContentProperty, "button_open_url");
             radio_url.Checked += RadioButton_Checked;
             launchPanel.Children.Add(radio_url);
             text_url = new HandyControl.Controls.TextBox();
@@ -130,6 +145,10 @@ namespace WelleTia
             combo_Preset = new HandyControl.Controls.ComboBox();
             combo_Preset.SelectionChanged += combo_Preset_SelectionChanged;
             tabview.Children.Add(combo_Preset);
+            Label presetLink = new Label { Tag = "2" };
+            presetLink.SetResourceReference(ContentProperty, "button_preset_link");
+            presetLink.MouseDown += Label_MouseDown;
+            tabview.Children.Add(presetLink);
 
             background.Children.Add(layout);
             background.Children.Add(tabview);
@@ -360,7 +379,7 @@ namespace WelleTia
             // Display text is the modifiers joined by "+" plus the custom key, e.g.
             // "Ctrl+Shift+A"; TrimEnd drops the trailing "+" when no key is typed yet. The HID
             // code gets a separate flag for each left and right modifier.
-            KeySet((text + text_custom.Text).TrimEnd('+'), HidDrive.GetHidCode(KeyInterop.VirtualKeyFromKey(curKey), isList: false, listSystemKey.Contains(Key.LeftCtrl), listSystemKey.Contains(Key.LeftShift), listSystemKey.Contains(Key.LeftAlt), listSystemKey.Contains(Key.LWin), listSystemKey.Contains(Key.RightCtrl), listSystemKey.Contains(Key.RightShift), listSystemKey.Contains(Key.RightAlt), listSystemKey.Contains(Key.RWin)), "", "", "", "", "");
+            KeySet((text + text_custom.Text).TrimEnd('+'), HidDrive.GetHidCode(KeyInterop.VirtualKeyFromKey(curKey), press: false, listSystemKey.Contains(Key.LeftCtrl), listSystemKey.Contains(Key.LeftShift), listSystemKey.Contains(Key.LeftAlt), listSystemKey.Contains(Key.LWin), listSystemKey.Contains(Key.RightCtrl), listSystemKey.Contains(Key.RightShift), listSystemKey.Contains(Key.RightAlt), listSystemKey.Contains(Key.RWin)), "", "", "", "", "");
         }
 
         private void InitCustomKeyGroup()

@@ -1,5 +1,4 @@
 using WelleTia.Common;
-using WelleTia.Controls;
 using HandyControl.Controls;
 using System;
 using System.Collections.Generic;

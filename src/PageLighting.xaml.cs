@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using HandyControl.Data;
 using HandyControl.Controls;
 using Prism.Mvvm;
 using WelleTia;

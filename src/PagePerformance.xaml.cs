@@ -249,7 +249,7 @@ namespace WelleTia
                 MouseSensity mouse = (MouseSensity)e.AddedItems[0];
                 Console.WriteLine(mouse.title);
                 curSensity = mouse;
-                // The slider binds to the chosen stage's dpi, and text_dpi mirrors the slider.
+                // The slider binds to the chosen stage's value, and text_dpi mirrors the slider.
                 dpi_slider.DataContext = mouse;
                 // The list position equals the index into mouseSensities because the list keeps
                 // their order.

@@ -1,7 +1,3 @@
-using WelleTia.HID.Devices;
-using WelleTia.View;
-using Keystroke.Menu;
-using Keystroke.ViewModel;
 using Newtonsoft.Json;
 using System;
 using System.IO;

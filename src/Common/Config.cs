@@ -1,5 +1,3 @@
-using HandyControl.Data;
-using HandyControl.Tools;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 namespace WelleTia.Common 
 {
     using WelleTia.Common;
-    using WelleTia.Controls;
-    using WelleTia.Model;
     using System.Drawing;
     using System.Windows;
     using System.Windows.Media;
@@ -10,7 +8,6 @@ namespace WelleTia.Common
     using System.Windows.Controls;
     using System.Windows.Interop;
     using Microsoft.Win32;
-    using HandyControl.Data;
     using System.Windows.Forms;
     using Newtonsoft.Json.Linq;
     using HandyControl.Controls;
@@ -19,8 +16,6 @@ namespace WelleTia.Common
     using Cursors = System.Windows.Input.Cursors;
     using Application = System.Windows.Application;
     using System.Windows.Forms.VisualStyles;
-    using HandyControl.Tools.Extension;
-    using HandyControl.Tools;
 
     public static partial class JsonData
     {

@@ -37,7 +37,7 @@ namespace WelleTia.Common
                 {
                     Task<string> task = Task.Run(() =>
                     {
-                        return "ok";
+                        return set_key_mouse_macro();
                     });
                     // Blocks while holding lockobj, so callers sharing that lock run one at a
                     // time; a failing task arrives as an AggregateException.

@@ -136,7 +136,7 @@ namespace WelleTia.Common
             }
         }
 
-        private static void Save_MouseMacro()
+        public static void SaveMacro()
         {
             if (mouseMacro != null)
             {

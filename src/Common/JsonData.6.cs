@@ -18,7 +18,7 @@ namespace WelleTia.Common
                 if (keyCode.StartsWith("10"))
                 {
                     JsonData.Init_MouseMacro();
-                    foreach (JsonData.menuInfo menuInfo in JsonData.mouseMacro)
+                    foreach (Macro menuInfo in JsonData.mouseMacro)
                     {
                         if (menuInfo.title == Config.Configs.Param[JsonData.keys[i]].title.ToString())
                         {
@@ -83,7 +83,7 @@ namespace WelleTia.Common
                 if (keyCode.StartsWith("10"))
                 {
                     JsonData.Init_MouseMacro();
-                    foreach (JsonData.menuInfo item in JsonData.mouseMacro)
+                    foreach (Macro item in JsonData.mouseMacro)
                     {
                         if (item.title == Config.Configs.Param[JsonData.keys[i]].title.ToString())
                         {

@@ -1,12 +1,9 @@
 using HandyControl.Controls;
-using HandyControl.Data;
 using Newtonsoft.Json;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
-using IdleTray;
 using System.Windows.Forms;
-using static IdleTray.Program;
 using Window = System.Windows.Window;
 
 namespace WelleTia.Common
