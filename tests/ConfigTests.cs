@@ -34,6 +34,7 @@ namespace SyvarenDriver.Tests
             File.WriteAllText(file, "{\"dpiIndex\": 2, \"left\": {\"title\": \"音量+\", \"code\": \"02E900\"}}");
 
             Assert.True(Config.ReadConfig(file, "Profile2"));
+            File.Delete(file);
             Assert.Equal(2, (int)JObject.Parse(File.ReadAllText(Profile.UserJson("Profile2")))["dpiIndex"]);
 
             Config.Configs.Module.module = "配置2";
