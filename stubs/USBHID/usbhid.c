@@ -45,8 +45,12 @@ static int dpi_count, dpi_current, dpi_values[MAX_LEVELS], dpi_colors[MAX_LEVELS
 /* A readable code is a hex string of even length. */
 static int is_hex(const char *s)
 {
-    size_t n = s ? strlen(s) : 1;
-    for (size_t i = 0; s && i < n; i++)
+    if (!s)
+    {
+        return 0;
+    }
+    size_t n = strlen(s);
+    for (size_t i = 0; i < n; i++)
     {
         if (!isxdigit((unsigned char)s[i]))
         {
