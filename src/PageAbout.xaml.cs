@@ -872,8 +872,7 @@ namespace WelleTia
                 if (!Directory.Exists(directory))
                     Directory.CreateDirectory(directory);
                 string shortcutPath = Path.Combine(directory, string.Format("{0}.lnk", shortcutName));
-                // The WshShell COM class, created by its CLSID.
-                WshShell shell = (WshShell)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8")));//通过applicationid值，引用映射指定的COM服务器程序
+                WshShell shell = new WshShell();
                 // For a new path this only builds the object. Nothing is written until Save.
                 IWshShortcut shortcut = (IWshShortcut)shell.CreateShortcut(shortcutPath);//创建快捷方式对象
                 shortcut.TargetPath = targetPath;//指定目标路径
@@ -926,7 +925,7 @@ namespace WelleTia
 
             if (File.Exists(shortcutPath))
             {
-                WshShell shell = (WshShell)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8")));//通过applicationid值，引用映射指定的COM服务器程序
+                WshShell shell = new WshShell();
                 // On an existing .lnk this loads it, so TargetPath reads the stored target.
                 IWshShortcut shortcut = (IWshShortcut)shell.CreateShortcut(shortcutPath);//创建快捷方式对象
 
