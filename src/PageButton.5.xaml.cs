@@ -152,7 +152,9 @@ namespace WelleTia
 
         private void text_url_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // This runs on every edit and stores a binding even when the text is empty.
+            // Stores the address only while Open URL is ticked; the code that empties the box unticks
+            // it first, and tabviewClose clears the selected key first.
+            if (radio_url.IsChecked != true) return;
             KeySet(Universal.LanguageString("button_open_url"), "063000", "", text_url.Text, "", "", "");
         }
 

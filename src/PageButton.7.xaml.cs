@@ -25,7 +25,7 @@ namespace WelleTia
             Loaded += Page_Loaded;
             IsVisibleChanged += Page_IsVisibleChanged;
 
-            Grid background = new Grid();
+            Grid background = new Grid { Background = System.Windows.Media.Brushes.Transparent };
             background.MouseUp += Page_MouseUp;
 
             StackPanel layout = new StackPanel();
