@@ -308,8 +308,9 @@ namespace WelleTia
         /// </summary>
         private void SetTextValue(TextBox tb, bool isEnter = false)
         {
-            // While typing, only values from 100 to 26000 reach the slider. Typing 5 on the way to
-            // 500 leaves the box untouched, and empty text waits for Enter, which sets 100.
+            // While typing, only values from 100 to 26000 reach the box's own level (and the slider,
+            // when that level is the selected one). Typing 5 on the way to 500 leaves the box
+            // untouched, and empty text waits for Enter, which sets 100.
             int value = 100;
             if (tb.Text.Length != 0)
             {
@@ -326,7 +327,7 @@ namespace WelleTia
             {
                 if (isEnter)
                 {
-                    dpi_slider.Value = value;
+                    ((MouseSensity)tb.DataContext).value = value.ToString();
                     tb.Text = value.ToString();
                 }
                 return;
@@ -343,7 +344,7 @@ namespace WelleTia
             {
                 if (isEnter == false)
                 {
-                    dpi_slider.Value = value;
+                    ((MouseSensity)tb.DataContext).value = value.ToString();
                     tb.Text = value.ToString();
                 }
             }
@@ -352,7 +353,7 @@ namespace WelleTia
                 // On Enter the value is first clamped to 100..26000 and then passed through
                 // Universal.Round with step 100.
                 value = Universal.Round(value, 100);
-                dpi_slider.Value = value;
+                ((MouseSensity)tb.DataContext).value = value.ToString();
                 tb.Text = value.ToString();
             }
         }
