@@ -190,7 +190,9 @@ namespace WelleTia
                     srcList.Add(item);
                 }
             }
-            ResourceDictionary resourceDictionary = srcList.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
+            // A language with no bundled dictionary takes the one that Config.isEnglish names.
+            ResourceDictionary resourceDictionary = srcList.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture))
+                ?? srcList.FirstOrDefault(d => d.Source.OriginalString.Contains(Config.isEnglish ? "en-us" : "zh-cn"));
             // Removing and re-adding moves the dictionary to the end of MergedDictionaries. Later
             // dictionaries win on duplicate keys, so its strings override the other language's.
             Current.Resources.MergedDictionaries.Remove(resourceDictionary);
@@ -198,8 +200,8 @@ namespace WelleTia
         }
 
         /// <summary>
-        /// "startup=1" turns the startup shortcut on, and any other character after "=" turns it
-        /// off. Without the key the shortcut is left alone and isStartup stays false.
+        /// "startup=1" turns the startup shortcut on, and any other character after "=", or none,
+        /// turns it off. Without the key the shortcut is left alone and isStartup stays false.
         /// </summary>
         private void AutoStartup()
         {
@@ -210,7 +212,7 @@ namespace WelleTia
             if (systemSettingStr.Contains(tmpFlag))
             {
                 int index = systemSettingStr.IndexOf(tmpFlag);
-                Config.isStartup = systemSettingStr.Substring(index + tmpFlag.Length, 1) == "1" ? true : false;
+                Config.isStartup = systemSettingStr.Substring(index + tmpFlag.Length).StartsWith("1");
                 SetMeAutoStart(Config.isStartup);
             }
         }

@@ -5,16 +5,16 @@ namespace WelleTia
 
 	/// <summary>
 	/// Shortens text to the number of characters given in the parameter and appends "...". For
-	/// example, "Keyboard" with "5" gives "Keybo...". A non-numeric parameter yields an empty
-	/// string.
+	/// example, "Keyboard" with "5" gives "Keybo...". A non-numeric or missing parameter yields
+	/// an empty string, and a null value counts as "".
 	/// </summary>
 	public class StringformatConvert : IValueConverter
 	{
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			string strText = value.ToString();
+			string strText = value?.ToString() ?? "";
 			int intSum = 0;
-			if (int.TryParse(parameter.ToString(), out intSum))
+			if (int.TryParse(parameter?.ToString(), out intSum))
 			{
 				if (strText.Length > intSum)
 				{

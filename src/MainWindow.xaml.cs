@@ -145,10 +145,11 @@ namespace WelleTia
 				case "061100":
 					topath = Config.Configs.Param.left.message;
 
-					// An empty message means nothing is launched.
+					// An empty message means nothing is launched. A path that cannot be started
+					// is only logged: this runs on the device callback thread.
 					if (topath.Length > 0)
 					{
-						Process.Start(topath);
+						try { Process.Start(topath); } catch (Exception ex) { Console.WriteLine(ex.Message); }
 					}
 
 					break;
@@ -156,7 +157,7 @@ namespace WelleTia
 					topath = Config.Configs.Param.right.message;
 					if (topath.Length > 0)
 					{
-						Process.Start(topath);
+						try { Process.Start(topath); } catch (Exception ex) { Console.WriteLine(ex.Message); }
 					}
 
 					break;
@@ -164,7 +165,7 @@ namespace WelleTia
 					topath = Config.Configs.Param.wheel_click.message;
 					if (topath.Length > 0)
 					{
-						Process.Start(topath);
+						try { Process.Start(topath); } catch (Exception ex) { Console.WriteLine(ex.Message); }
 					}
 
 					break;
@@ -172,7 +173,7 @@ namespace WelleTia
 					topath = Config.Configs.Param.key_5.message;
 					if (topath.Length > 0)
 					{
-						Process.Start(topath);
+						try { Process.Start(topath); } catch (Exception ex) { Console.WriteLine(ex.Message); }
 					}
 
 					break;
@@ -180,7 +181,7 @@ namespace WelleTia
 					topath = Config.Configs.Param.key_4.message;
 					if (topath.Length > 0)
 					{
-						Process.Start(topath);
+						try { Process.Start(topath); } catch (Exception ex) { Console.WriteLine(ex.Message); }
 					}
 
 					break;
@@ -188,7 +189,7 @@ namespace WelleTia
 					topath = Config.Configs.Param.dpi_key.message;
 					if (topath.Length > 0)
 					{
-						Process.Start(topath);
+						try { Process.Start(topath); } catch (Exception ex) { Console.WriteLine(ex.Message); }
 					}
 					break;
 				case "063100":
@@ -245,10 +246,10 @@ namespace WelleTia
 		private void OpenUrl(string url)
 		{
 			// An empty URL shows a notice instead. Dispatcher.Invoke lets this be called from any
-			// thread.
+			// thread. A failed start is only logged: this runs on the device callback thread.
 			if (url.Length > 0)
 			{
-				Process.Start(url);
+				try { Process.Start(url); } catch (Exception ex) { Console.WriteLine(ex.Message); }
 			}
 			else
 			{

@@ -36,6 +36,8 @@ namespace SyvarenDriver.Tests
             Assert.True(Config.ReadConfig(file, "Profile2"));
             File.Delete(file);
             Assert.Equal(2, (int)JObject.Parse(File.ReadAllText(Profile.UserJson("Profile2")))["dpiIndex"]);
+            Assert.False(Config.ReadConfig(file, "Profile2"));
+            Assert.Equal(2, (int)JObject.Parse(File.ReadAllText(Profile.UserJson("Profile2")))["dpiIndex"]);
 
             Config.Configs.Module.module = "配置2";
             Assert.True(Config.ReadConfig());
@@ -43,6 +45,14 @@ namespace SyvarenDriver.Tests
             Assert.Equal("02E900", (string)Config.Configs.Param.left.code);
             Assert.Equal("鼠标右键", (string)Config.Configs.Param.right.title);
             Assert.Equal(0, (int)Config.Configs.Param.rateIndex);
+        }
+
+        [Fact]
+        public void GetParamWithKey_finds_a_setting_and_names_a_missing_one()
+        {
+            Profile.Load();
+            Assert.Equal((true, "0"), Config.GetParamWithKey("dpiIndex"));
+            Assert.Equal((false, "nothing: 参数不存在"), Config.GetParamWithKey("nothing"));
         }
 
         [Fact]

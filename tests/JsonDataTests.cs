@@ -40,7 +40,7 @@ namespace SyvarenDriver.Tests
                 new Macro { id = "7", title = "Fire", status = "0", MacroInfos = new[] { "5000 50ms  ↓ A 65", "5050 30ms  ↑ A 65" } }
             };
             JsonData.SaveMacro();
-            JsonData.mousePresetText = new ObservableCollection<PresetText> { new PresetText { id = "8", title = "Hi", content = "hello" } };
+            JsonData.mousePresetText = new ObservableCollection<PresetText> { new PresetText { id = "8", title = "Hi", content = "hello" }, new PresetText { id = "9", title = "Empty" } };
             JsonData.Save_MousePresetText();
 
             Assert.True(Config.ReadConfig());
@@ -50,6 +50,7 @@ namespace SyvarenDriver.Tests
             Assert.Equal(new[] { "5000 50ms  ↓ A 65", "5050 30ms  ↑ A 65" }, macro.MacroInfos);
             var texts = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>((string)Config.Configs.Param.mousepresettext);
             Assert.Equal("hello", texts[0].GetObject<PresetText>().content);
+            Assert.Null(texts[1].GetObject<PresetText>().content);
         }
 
         [Fact]

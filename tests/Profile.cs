@@ -18,8 +18,8 @@ namespace SyvarenDriver.Tests
 
         public static void Load(bool english = false)
         {
-            // Config lists the profile folders under the current directory.
-            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            // Started at system startup or from a shortcut, the program runs in another folder.
+            Environment.CurrentDirectory = Path.GetTempPath();
             Config.isEnglish = english;
             Config.intervalSetDevice = 0;
             foreach (string folder in new[] { "Profile1", "Profile2", "Profile3" })

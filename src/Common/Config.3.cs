@@ -11,10 +11,13 @@ namespace WelleTia.Common
             Task<bool> res = Task.Run(() =>
                {
                    var s = GetJson(path);
+                   // A missing file leaves user and the profile's file as they are.
+                   if (s == null)
+                       return false;
 
                    user = s;
 
-                   SaveParam(file,"");
+                   SaveParam("", file);
                    return true;
                });
 

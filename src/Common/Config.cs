@@ -44,15 +44,16 @@ namespace WelleTia.Common
         {
             bool find = false;
             string json = "";
-            // Reads the property of Configs.Param whose name equals key, by reflection.
-            object result = Configs.Param.GetType().GetProperty(key).GetValue(Configs.Param, null);
+            // Reads the entry of Configs.Param whose name equals key; a missing entry is null.
+            object result = Configs.Param[key];
             if (result != null)
             {
+                find = true;
                 json = result.ToString();
             }
             else
             {
-                // When the value is null, a message text is returned in place of a value.
+                // When there is no entry, a message text is returned in place of a value.
                 json = key + ": 参数不存在";
             }
             return (find, json);
@@ -65,7 +66,7 @@ namespace WelleTia.Common
         {
             // The list is rebuilt on each call, holding one entry per folder under configs.
             records = new List<string>();
-            string[] directories = Directory.GetDirectories(Environment.CurrentDirectory + "\\configs\\");
+            string[] directories = Directory.GetDirectories(AppDomain.CurrentDomain.BaseDirectory + "\\configs\\");
             for (int i = 0; i < directories.Length; i++)
             {
                 records.Add(GetLastPartNameOfPath(directories[i]));

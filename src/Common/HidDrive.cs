@@ -241,7 +241,7 @@ namespace WelleTia.Common
         public static extern int set_sleeptime_mus(int sleeptime, int movingtime, int pressingtime, [Out] byte[] ack);
 
         [DllImport("USBHID.dll", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-        public static extern int[] get_sleeptime_mus();
+        public static extern IntPtr get_sleeptime_mus();
 
         [DllImport("USBHID.dll", CharSet = CharSet.Ansi, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         public static extern int set_switching_hands_mus(int par, [Out] byte[] ack);

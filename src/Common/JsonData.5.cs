@@ -96,8 +96,8 @@ namespace WelleTia.Common
                 object value = kv.Value;
                 // Newtonsoft returns JSON arrays inside an object-valued dictionary as JArray, so
                 // each element is turned into its string form to fit a string[] property; ["a", 1]
-                // becomes { "a", "1" }.
-                Type thatType = kv.Value.GetType();
+                // becomes { "a", "1" }. A value stored as null is set as null.
+                Type thatType = kv.Value?.GetType();
                 if (thatType == typeof(JArray))
                 {
                     List<string> autos = new List<string>();

@@ -31,6 +31,8 @@ namespace WelleTia.Common
         {
             int[] rate_info = new int[7];
             int ret = HidDrive.get_usbreport_rate_mus(rate_info);
+            if (ret < 0)
+                return;
             Config.Configs.Param.rateIndex = rate_info[0];
         }
 
@@ -38,8 +40,7 @@ namespace WelleTia.Common
         {
             LogHelper.logInfo("\r\nGetDeviceDpi");
             int[] dpi_info = new int[64];
-            // The return code is only logged, and the buffer is read whether or not the call
-            // succeeded.
+            // The return code is logged; a failed read leaves the settings as they are.
             int ret = HidDrive.getdpi_mus(dpi_info);
 
             string s1 = "";
@@ -51,6 +52,8 @@ namespace WelleTia.Common
             LogHelper.logInfo("get - " + s1);
 
             LogHelper.logInfo($"result - {ret}");
+            if (ret < 0)
+                return;
             // The device reports a 1-based level and dpiIndex is 0-based, so a reported 3 becomes
             // 2.
             Config.Configs.Param.dpiIndex = dpi_info[0] - 1;
