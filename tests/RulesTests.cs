@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using WelleTia;
 using WelleTia.Common;
 using windows_daltazo_cfu;
@@ -12,7 +13,8 @@ namespace SyvarenDriver.Tests
         [Fact]
         public void CfuInfo_names_the_part_step_and_error_with_defaults()
         {
-            Assert.Equal("Second Part **Parse File --Open end point dev fail", CfuInfo.GetMsgByResult(CfuInfo.P763 | CfuInfo.STEP_CFU | CfuInfo.UPDATE_OPEN_FAIL));
+            Assert.Equal("Second Part **Cfu Update --Open end point dev fail", CfuInfo.GetMsgByResult(CfuInfo.P763 | CfuInfo.STEP_CFU | CfuInfo.UPDATE_OPEN_FAIL));
+            Assert.Equal("First Part ** Add Imgs --Img NULL, Skip Cfu", CfuInfo.GetMsgByResult(CfuInfo.P762 | CfuInfo.STEP_ADD_IMGS | CfuInfo.IMG_NULL_SKIP));
             Assert.Equal("First Part ** Get Device Info --未发现设备", CfuInfo.GetMsgByResult(CfuInfo.P762 | CfuInfo.STEP_GET_DEV_INFO | CfuInfo.DEV_INFO_NO_DEV));
             Assert.Equal("First Part ** Add Imgs --Unknown Err", CfuInfo.GetMsgByResult(CfuInfo.P762 | CfuInfo.STEP_ADD_IMGS | 0x09));
             Assert.Equal("First Part ** Get Device Info --Unknown Err", CfuInfo.GetMsgByResult(0x0900));
@@ -28,6 +30,12 @@ namespace SyvarenDriver.Tests
             Assert.True(CfuInfo.CheckCanRetry(CfuInfo.STEP_CFU | CfuInfo.UPDATE_START_ERR));
             Assert.False(CfuInfo.CheckCanRetry(CfuInfo.P762 | CfuInfo.STEP_CFU | CfuInfo.UPDATE_NO_NEED));
             Assert.False(CfuInfo.CheckCanRetry(CfuInfo.STEP_UNZIP_FILE | CfuInfo.UNZIP_INVALID));
+        }
+
+        [Fact]
+        public void Hid_capabilities_have_the_native_size()
+        {
+            Assert.Equal(64, Marshal.SizeOf(typeof(Hid.HIDP_CAPS)));
         }
 
         [Fact]

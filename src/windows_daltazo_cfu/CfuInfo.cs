@@ -36,7 +36,7 @@ namespace windows_daltazo_cfu
         public const int IMG_START_ERR              = 0x02;
         public const int IMG_ADD_ERR                = 0x03;
         public const int IMG_STOP_ERR               = 0x04;
-        public const int IMG_NULL_SKIP              = 0x04;
+        public const int IMG_NULL_SKIP              = 0x05;
 
         public const int UPDATE_UNKNOWN_DEV         = 0x01;
         public const int UPDATE_OPEN_FAIL           = 0x02;
@@ -188,7 +188,7 @@ namespace windows_daltazo_cfu
             }
             else if ((result & 0x00FF00) == STEP_CFU)
             {
-                str_sec = "Parse File --";
+                str_sec = "Cfu Update --";
                 if ((result & 0x0000FF) == UPDATE_UNKNOWN_DEV)
                 {
                     str_postfix = "未知的设备 Unkown";

@@ -104,11 +104,13 @@ namespace windows_daltazo_cfu
                         // failure result, not just this entry.
                         if (!HidD_GetAttributes(file, out attributes))
                         {
+                            Marshal.FreeHGlobal(deviceStrIntPtr);
                             CloseHandle(file);
                             return INVALID_HANDLE_VALUE;
                         }
                         if (attributes.VendorID != vID || attributes.ProductID != pID)
                         {
+                            Marshal.FreeHGlobal(deviceStrIntPtr);
                             CloseHandle(file);
                             continue;
                         }
@@ -127,6 +129,7 @@ namespace windows_daltazo_cfu
                         Debug.WriteLine("ProductString=" + productStr);
 
                         Marshal.FreeHGlobal(deviceStrIntPtr);
+                        CloseHandle(file);
                         break;
                     }
                     else
@@ -180,11 +183,13 @@ namespace windows_daltazo_cfu
 					// moving to the next path.
 					if (!HidD_GetAttributes(file, out attributes))
 					{
+						Marshal.FreeHGlobal(deviceStrIntPtr);
 						CloseHandle(file);
 						return -1;
 					}
 					if (attributes.VendorID != vID || attributes.ProductID != pID)
 					{
+						Marshal.FreeHGlobal(deviceStrIntPtr);
 						CloseHandle(file);
 						continue;
 					}
@@ -192,12 +197,14 @@ namespace windows_daltazo_cfu
 					HidD_GetPreparsedData(file, out lpData);
 					HIDP_CAPS hidcaps = new HIDP_CAPS();
 					HidP_GetCaps(lpData, out hidcaps);
+					HidD_FreePreparsedData(lpData);
 
 					// One physical device exposes several HID collections, each with its own path.
 					// The usage page and usage from the capabilities select which collection is
 					// returned.
 					if (hidcaps.UsagePage != usagePage || hidcaps.Usage != usage)
 					{
+						Marshal.FreeHGlobal(deviceStrIntPtr);
 						CloseHandle(file);
 						continue;
 					}
@@ -208,7 +215,9 @@ namespace windows_daltazo_cfu
 					Debug.WriteLine("VendorID= 0x" + attributes.VendorID.ToString("X4"));
 					Debug.WriteLine("ProductID= 0x" + attributes.ProductID.ToString("X4"));
 
-					HidD_GetProductString(file, deviceStrIntPtr, 512);
+					// A device without a product string reads as "" and matches neither name.
+					if (!HidD_GetProductString(file, deviceStrIntPtr, 512))
+						Marshal.WriteInt16(deviceStrIntPtr, 0);
 					// The product string is lowercased, so "Dongle" and "MOUSE" both match.
 					string productStr = Marshal.PtrToStringAuto(deviceStrIntPtr).ToLower();
 					Debug.WriteLine("ProductString=" + productStr);
@@ -266,11 +275,13 @@ namespace windows_daltazo_cfu
                 deviceStrIntPtr = Marshal.AllocHGlobal(512);
                 if (!HidD_GetAttributes(file, out attributes))
                 {
+                    Marshal.FreeHGlobal(deviceStrIntPtr);
                     CloseHandle(file);
                     return INVALID_HANDLE_VALUE;
                 }
                 if (attributes.VendorID != vID || attributes.ProductID != pID)
                 {
+                    Marshal.FreeHGlobal(deviceStrIntPtr);
                     CloseHandle(file);
                     return INVALID_HANDLE_VALUE;
                 }
@@ -278,7 +289,9 @@ namespace windows_daltazo_cfu
                 Debug.WriteLine("VendorID= 0x" + attributes.VendorID.ToString("X4"));
                 Debug.WriteLine("ProductID= 0x" + attributes.ProductID.ToString("X4"));
 
-                HidD_GetProductString(file, deviceStrIntPtr, 512);
+                // A device without a product string gives "".
+                if (!HidD_GetProductString(file, deviceStrIntPtr, 512))
+                    Marshal.WriteInt16(deviceStrIntPtr, 0);
                 string productesr = Marshal.PtrToStringAuto(deviceStrIntPtr);
                 productStr = productesr;
                 Debug.WriteLine("ProductString=" + productesr);
@@ -379,6 +392,7 @@ namespace windows_daltazo_cfu
             public UInt16 UsagePage;
             public UInt16 InputReportByteLength;
             public UInt16 OutputReportByteLength;
+            public UInt16 FeatureReportByteLength;
 
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 17)]
             public UInt16[] Reserved;
