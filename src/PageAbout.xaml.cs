@@ -399,8 +399,8 @@ namespace WelleTia
 
 
             // Proceeds only when the bundled file's number is greater than the device's. An equal
-            // or lower file shows the "unable3" message.
-            bool isDowngrade = int.Parse(fileFwVer.Replace(".", "")) > int.Parse(JsonData.firmware.Replace(".", ""));
+            // or lower file, or none, shows the "unable3" message.
+            bool isDowngrade = fileFwVer.Length > 0 && int.Parse(fileFwVer.Replace(".", "")) > int.Parse(JsonData.firmware.Replace(".", ""));
             
 
             if (!isDowngrade)
@@ -455,9 +455,9 @@ namespace WelleTia
         private void Btn_DongleUpgrade_Click(object sender, RoutedEventArgs e)
         {
             
-            // Same rule for the receiver. Neither version is guarded here, so a non-numeric value
-            // makes int.Parse throw.
-            bool isDowngrade = int.Parse(fileDongleVer.Replace(".", "")) > int.Parse(Config.sDongleVer.Replace(".", ""));
+            // Same rule for the receiver. The receiver's version is not guarded here, so a
+            // non-numeric value makes int.Parse throw.
+            bool isDowngrade = fileDongleVer.Length > 0 && int.Parse(fileDongleVer.Replace(".", "")) > int.Parse(Config.sDongleVer.Replace(".", ""));
 
 
             if (!isDowngrade)
@@ -566,8 +566,9 @@ namespace WelleTia
 
                 LogHelper.logInfo(e.Data.ToString());
 
-                // A failure line is checked first, so it wins even if it also looks like a
-                // progress line. Each line takes only the first branch it matches.
+                // A failure line is checked first, so it is never read as a progress line. The
+                // last progress line also ends with "download done.", so that check stands on its
+                // own.
                 if (e.Data.Contains("failed") || e.Data.Contains("Error during download"))
                 {
                     ShowMsgBox(Universal.LanguageString("about_upgrade_failed"));
@@ -581,7 +582,8 @@ namespace WelleTia
 
                     string[] tempStr = e.Data.Replace(" ", "").Split(']');
 
-                    string[] progress = tempStr[1].Split('%');
+                    // The percentage follows the last ']', after the bar.
+                    string[] progress = tempStr[tempStr.Length - 1].Split('%');
 
                     // Output events come from the process reader, not the UI thread, so the bar is
                     // set through the Dispatcher.
@@ -604,7 +606,8 @@ namespace WelleTia
                     
 
 
-                }else if (e.Data.ToLower().Contains("download done."))
+                }
+                if (e.Data.ToLower().Contains("download done."))
                 {
                     // Marks the flash as done, so the next DEVICEADDING checks the result instead
                     // of doing a plain refresh. Clearing isNoti lets exactly one result box
@@ -631,6 +634,8 @@ namespace WelleTia
                     {
                         // Pressing OK restores the idle look that Page_Loaded set up.
                         Btn_FwUpgrade.IsEnabled = true;
+
+                        InitDongleFwData();
 
                         stack_progress.Visibility = Visibility.Hidden;
 

@@ -212,7 +212,8 @@ namespace WelleTia
                     SendKeyGroup(Key.None);
                 }
             }
-            else
+            // The main key is sent on its press only: by its release a modifier may be up already.
+            else if (e.IsDown)
             {
                 TextBox textBox = (TextBox)sender;
                 int num = (int)key;
@@ -273,9 +274,10 @@ namespace WelleTia
             CheckBox checkBox = (CheckBox)sender;
             if (checkBox.IsChecked.Value)
             {
-                // No more than three modifiers are added.
+                // No more than three modifiers are added; the box of a fourth is unticked again.
                 if (listSystemKey.Count >= 3)
                 {
+                    checkBox.IsChecked = false;
                     return;
                 }
                 listSystemKey.Add(checkKeys[int.Parse(checkBox.Tag.ToString()) - 1]);

@@ -410,9 +410,9 @@ namespace WelleTia
                     { }, MessageBoxDemo.Components.MessageBoxWindow.ButtonType.OK);
                 return;
             }
-            // Names must be unique by exact, case-sensitive comparison. On a clash the rename
-            // panel stays open.
-            var m = JsonData.mouseMacro.FirstOrDefault(ma => ma.title.Equals(Txt_NewName.Text));
+            // Names must be unique by exact, case-sensitive comparison, without leading or
+            // trailing spaces as a rename stores them. On a clash the rename panel stays open.
+            var m = JsonData.mouseMacro.FirstOrDefault(ma => ma.title.Equals(Txt_NewName.Text.Trim()));
             if (m != null)
             {
                 MessageBoxDemo.Components.MessageBoxHelper.Info(string.Format((string)Application.Current.Resources["macro_enter_name_tips2"], Txt_NewName.Text), us.LanguageString("tips"), res =>
@@ -534,7 +534,7 @@ namespace WelleTia
         private void ReadOtherConfig()
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
-            openFileDialog.Multiselect = true;
+            openFileDialog.Multiselect = false;
             openFileDialog.Title = us.LanguageString("macro_select_file");
             openFileDialog.Filter = "macro files (*.macro)|*.macro";
             if (openFileDialog.ShowDialog() == true)
@@ -588,7 +588,8 @@ namespace WelleTia
             try
             {
                 selMacro.status = curStatus;
-                selMacro.MacroInfos = new string[macroInfos.Count];
+                // Entries are built apart and stored only once they all pass the checks below.
+                string[] entries = new string[macroInfos.Count];
 
                 // Each ↑ must cancel an earlier ↓ of the same key, or saving stops with
                 // macro_record_tips2. Any ↓ still open at the end stops it with
@@ -629,7 +630,7 @@ namespace WelleTia
                     // spaces, e.g. "1234 50ms  ↓ A 65". Split(' ') in list_box_SelectionChanged
                     // still yields six fields from that, so key and key_message must not contain
                     // spaces.
-                    selMacro.MacroInfos[i] = string.Format("{0} {1} {2} {3} {4} {5}", info.id, info.interval, info.device, info.flag, info.key, info.key_message);
+                    entries[i] = string.Format("{0} {1} {2} {3} {4} {5}", info.id, info.interval, info.device, info.flag, info.key, info.key_message);
 
                 }
                 if (key_checks.Count > 0)
@@ -638,6 +639,7 @@ namespace WelleTia
                     { }, MessageBoxDemo.Components.MessageBoxWindow.ButtonType.OK);
                     return;
                 }
+                selMacro.MacroInfos = entries;
 
                 bool Iscontains = false;
 

@@ -135,10 +135,10 @@ namespace WelleTia {
                 return;
             }
 
-            // The match is ordinal and case-sensitive, on the text as typed, so "Abc" and "abc"
-            // can both exist. In rename mode, entering the unchanged title matches itself and is
-            // reported as taken.
-            PresetText nameExist = JsonData.mousePresetText.FirstOrDefault(ma => ma.title.Equals(Txt_NewName.Text));
+            // The match is ordinal and case-sensitive, on the text without leading or trailing
+            // spaces as a rename stores it, so "Abc" and "abc" can both exist. In rename mode,
+            // entering the unchanged title matches itself and is reported as taken.
+            PresetText nameExist = JsonData.mousePresetText.FirstOrDefault(ma => ma.title.Equals(Txt_NewName.Text.Trim()));
             if (nameExist != null) {
                 MessageBoxHelper.Info(string.Format((string)App.Current.Resources["preset_text_enter_name_tips2"], Txt_NewName.Text), Universal.LanguageString("tips"), callback => {
                 }, MessageBoxWindow.ButtonType.OK);
@@ -241,7 +241,7 @@ namespace WelleTia {
 
         private void ReadOtherConfig() {
             OpenFileDialog ofd = new OpenFileDialog() {
-                Multiselect = true,
+                Multiselect = false,
                 Title = Universal.LanguageString("macro_select_file"),
                 Filter = "txt files (*.txt)|*.txt"
             };
@@ -252,10 +252,9 @@ namespace WelleTia {
                 // The Contains check guarantees Split returns at least two parts, so index 1 below
                 // exists.
                 if (!string.IsNullOrEmpty(f) && f.Contains("↖")) {
-                    string[] device_name = f.Split('↖');
+                    string[] device_name = f.Split(new[] { '↖' }, 2);
                     if (device_name.Length != 0) {
-                        // Part 0 is the title and part 1 the content. Text after a second ↖ is
-                        // dropped.
+                        // Part 0 is the title and part 1 the content, which keeps any further ↖.
                         string title = device_name[0];
 
                         PresetText isSameNameExist = JsonData.mousePresetText.FirstOrDefault(ma => ma.title.Equals(title));
