@@ -145,11 +145,10 @@ namespace WelleTia
 				case "061100":
 					topath = Config.Configs.Param.left.message;
 
-					// An empty message means nothing is launched. A path that cannot be started
-					// is only logged: this runs on the device callback thread.
+					// An empty message means nothing is launched.
 					if (topath.Length > 0)
 					{
-						try { Process.Start(topath); } catch (Exception ex) { Console.WriteLine(ex.Message); }
+						StartPath(topath);
 					}
 
 					break;
@@ -157,7 +156,7 @@ namespace WelleTia
 					topath = Config.Configs.Param.right.message;
 					if (topath.Length > 0)
 					{
-						try { Process.Start(topath); } catch (Exception ex) { Console.WriteLine(ex.Message); }
+						StartPath(topath);
 					}
 
 					break;
@@ -165,7 +164,7 @@ namespace WelleTia
 					topath = Config.Configs.Param.wheel_click.message;
 					if (topath.Length > 0)
 					{
-						try { Process.Start(topath); } catch (Exception ex) { Console.WriteLine(ex.Message); }
+						StartPath(topath);
 					}
 
 					break;
@@ -173,7 +172,7 @@ namespace WelleTia
 					topath = Config.Configs.Param.key_5.message;
 					if (topath.Length > 0)
 					{
-						try { Process.Start(topath); } catch (Exception ex) { Console.WriteLine(ex.Message); }
+						StartPath(topath);
 					}
 
 					break;
@@ -181,7 +180,7 @@ namespace WelleTia
 					topath = Config.Configs.Param.key_4.message;
 					if (topath.Length > 0)
 					{
-						try { Process.Start(topath); } catch (Exception ex) { Console.WriteLine(ex.Message); }
+						StartPath(topath);
 					}
 
 					break;
@@ -189,7 +188,7 @@ namespace WelleTia
 					topath = Config.Configs.Param.dpi_key.message;
 					if (topath.Length > 0)
 					{
-						try { Process.Start(topath); } catch (Exception ex) { Console.WriteLine(ex.Message); }
+						StartPath(topath);
 					}
 					break;
 				case "063100":
@@ -246,10 +245,10 @@ namespace WelleTia
 		private void OpenUrl(string url)
 		{
 			// An empty URL shows a notice instead. Dispatcher.Invoke lets this be called from any
-			// thread. A failed start is only logged: this runs on the device callback thread.
+			// thread.
 			if (url.Length > 0)
 			{
-				try { Process.Start(url); } catch (Exception ex) { Console.WriteLine(ex.Message); }
+				StartPath(url);
 			}
 			else
 			{
@@ -260,6 +259,22 @@ namespace WelleTia
 						// OK callback
 					}), MessageBoxWindow.ButtonType.OK);
 				});
+			}
+		}
+
+		/// <summary>
+		/// Starts a program, document or URL. A failed start is only logged: the device callback
+		/// thread that calls this has no handler, and an exception there ends the program.
+		/// </summary>
+		private void StartPath(string path)
+		{
+			try
+			{
+				Process.Start(path);
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.Message);
 			}
 		}
 

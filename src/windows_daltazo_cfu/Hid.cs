@@ -99,22 +99,20 @@ namespace windows_daltazo_cfu
                     {
                         HIDD_ATTRIBUTES attributes;
                         IntPtr deviceStrIntPtr;
-                        deviceStrIntPtr = Marshal.AllocHGlobal(512);
                         // A device whose attributes cannot be read ends the whole search with a
                         // failure result, not just this entry.
                         if (!HidD_GetAttributes(file, out attributes))
                         {
-                            Marshal.FreeHGlobal(deviceStrIntPtr);
                             CloseHandle(file);
                             return INVALID_HANDLE_VALUE;
                         }
                         if (attributes.VendorID != vID || attributes.ProductID != pID)
                         {
-                            Marshal.FreeHGlobal(deviceStrIntPtr);
                             CloseHandle(file);
                             continue;
                         }
 
+                        deviceStrIntPtr = Marshal.AllocHGlobal(512);
                         // The 512-byte buffer holds 256 UTF-16 characters. PtrToStringAuto reads
                         // up to the first null character. The same buffer is reused for the
                         // product string.
@@ -178,18 +176,15 @@ namespace windows_daltazo_cfu
 				{
 					HIDD_ATTRIBUTES attributes;
 					IntPtr deviceStrIntPtr;
-					deviceStrIntPtr = Marshal.AllocHGlobal(512);
 					// A device whose attributes cannot be read ends the search with -1 instead of
 					// moving to the next path.
 					if (!HidD_GetAttributes(file, out attributes))
 					{
-						Marshal.FreeHGlobal(deviceStrIntPtr);
 						CloseHandle(file);
 						return -1;
 					}
 					if (attributes.VendorID != vID || attributes.ProductID != pID)
 					{
-						Marshal.FreeHGlobal(deviceStrIntPtr);
 						CloseHandle(file);
 						continue;
 					}
@@ -204,11 +199,11 @@ namespace windows_daltazo_cfu
 					// returned.
 					if (hidcaps.UsagePage != usagePage || hidcaps.Usage != usage)
 					{
-						Marshal.FreeHGlobal(deviceStrIntPtr);
 						CloseHandle(file);
 						continue;
 					}
 
+					deviceStrIntPtr = Marshal.AllocHGlobal(512);
 					HidD_GetSerialNumberString(file, deviceStrIntPtr, 512);
 					string deviceStr = Marshal.PtrToStringAuto(deviceStrIntPtr);
 					Debug.WriteLine("deviceStr=" + deviceStr);
@@ -272,19 +267,17 @@ namespace windows_daltazo_cfu
             {
                 HIDD_ATTRIBUTES attributes;
                 IntPtr deviceStrIntPtr;
-                deviceStrIntPtr = Marshal.AllocHGlobal(512);
                 if (!HidD_GetAttributes(file, out attributes))
                 {
-                    Marshal.FreeHGlobal(deviceStrIntPtr);
                     CloseHandle(file);
                     return INVALID_HANDLE_VALUE;
                 }
                 if (attributes.VendorID != vID || attributes.ProductID != pID)
                 {
-                    Marshal.FreeHGlobal(deviceStrIntPtr);
                     CloseHandle(file);
                     return INVALID_HANDLE_VALUE;
                 }
+                deviceStrIntPtr = Marshal.AllocHGlobal(512);
                 HidD_GetSerialNumberString(file, deviceStrIntPtr, 512);
                 Debug.WriteLine("VendorID= 0x" + attributes.VendorID.ToString("X4"));
                 Debug.WriteLine("ProductID= 0x" + attributes.ProductID.ToString("X4"));
