@@ -16,7 +16,7 @@ namespace WelleTia
     /// </summary>
     public partial class PageButton : System.Windows.Controls.Page
     {
-        // The controls InitializeComponent (PageButton.7) creates.
+        // The controls InitializeComponent (PageButton.TabView.cs) creates.
         private System.Windows.Controls.Image key1, key1_s, key2, key2_s, key3, key3_s, key6, key6_s, key7, key7_s, key8, key8_s;
         private System.Windows.Controls.CheckBox checkbox, Check_Ctrl, Check_Alt, Check_Shift, Check_Win;
         private System.Windows.Controls.ListBox list_record, list_box;
