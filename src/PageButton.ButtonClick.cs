@@ -78,18 +78,18 @@ namespace WelleTia {
             }
 
             combo_Preset.Items.Clear();
-            foreach (PresetText item1 in JsonData.mousePresetText)
+            foreach (PresetText preset in JsonData.mousePresetText)
             {
-                combo_Preset.Items.Add(item1.title);
+                combo_Preset.Items.Add(preset.title);
             }
 
             // Cleared so that only a macro code (prefix "10") sets it below.
             curMacroCode = "";
 
             string code = "";
-            string str = "";
+            string title = "";
             string loop = "";
-            string str2 = "";
+            string message = "";
 
             //	自定义宏
             if(item.name=="自定义"|| item.name== "Custom")
@@ -100,12 +100,12 @@ namespace WelleTia {
                 // stays "" and falls to the last branch.
                 switch (button_select.Tag as string)
                 {
-                    case "1": code = Config.Configs.Param.left.code; str = Config.Configs.Param.left.title; loop = Config.Configs.Param.left.macro_loop_count; str2 = Config.Configs.Param.left.message; break;
-                    case "2": code = Config.Configs.Param.right.code; str = Config.Configs.Param.right.title; loop = Config.Configs.Param.right.macro_loop_count; str2 = Config.Configs.Param.right.message; break;
-                    case "3": code = Config.Configs.Param.wheel_click.code; str = Config.Configs.Param.wheel_click.title; loop = Config.Configs.Param.wheel_click.macro_loop_count; str2 = Config.Configs.Param.wheel_click.message; break;
-                    case "6": code = Config.Configs.Param.key_5.code; str = Config.Configs.Param.key_5.title; loop = Config.Configs.Param.key_5.macro_loop_count; str2 = Config.Configs.Param.key_5.message; break;
-                    case "7": code = Config.Configs.Param.key_4.code; str = Config.Configs.Param.key_4.title; loop = Config.Configs.Param.key_4.macro_loop_count; str2 = Config.Configs.Param.key_4.message; break;
-                    case "8": code = Config.Configs.Param.dpi_key.code; str = Config.Configs.Param.dpi_key.title; loop = Config.Configs.Param.dpi_key.macro_loop_count; str2 = Config.Configs.Param.dpi_key.message; break;
+                    case "1": code = Config.Configs.Param.left.code; title = Config.Configs.Param.left.title; loop = Config.Configs.Param.left.macro_loop_count; message = Config.Configs.Param.left.message; break;
+                    case "2": code = Config.Configs.Param.right.code; title = Config.Configs.Param.right.title; loop = Config.Configs.Param.right.macro_loop_count; message = Config.Configs.Param.right.message; break;
+                    case "3": code = Config.Configs.Param.wheel_click.code; title = Config.Configs.Param.wheel_click.title; loop = Config.Configs.Param.wheel_click.macro_loop_count; message = Config.Configs.Param.wheel_click.message; break;
+                    case "6": code = Config.Configs.Param.key_5.code; title = Config.Configs.Param.key_5.title; loop = Config.Configs.Param.key_5.macro_loop_count; message = Config.Configs.Param.key_5.message; break;
+                    case "7": code = Config.Configs.Param.key_4.code; title = Config.Configs.Param.key_4.title; loop = Config.Configs.Param.key_4.macro_loop_count; message = Config.Configs.Param.key_4.message; break;
+                    case "8": code = Config.Configs.Param.dpi_key.code; title = Config.Configs.Param.dpi_key.title; loop = Config.Configs.Param.dpi_key.macro_loop_count; message = Config.Configs.Param.dpi_key.message; break;
                     default:
                         break;
                 }
@@ -114,7 +114,7 @@ namespace WelleTia {
                     curMacroCode = code;
                     InitTabStartup();
                     text_custom.Text = "";
-                    combo_Macros.SelectedItem = str;
+                    combo_Macros.SelectedItem = title;
                     radio_default.IsChecked = false;
                     radio_release.IsChecked = false;
                     radio_press.IsChecked = false;
@@ -158,18 +158,18 @@ namespace WelleTia {
                 else if (code.StartsWith("062"))
                 {
                     InitTabStartup();
-                    combo_Preset.SelectedItem = str;
+                    combo_Preset.SelectedItem = title;
                 }
                 else if (code.StartsWith("06"))
                 {
                     //  运行程序
-                    if (str=="运行程序"|| str=="Run Program")
+                    if (title=="运行程序"|| title=="Run Program")
                     {
                         radio_cmd.IsChecked = true;
                         text_exe.IsEnabled = true;
                         button_exe.IsEnabled = true;
 
-                        text_exe.Text = str2;
+                        text_exe.Text = message;
 
                         radio_url.IsChecked = false;
                         text_url.IsEnabled = false;
@@ -186,7 +186,7 @@ namespace WelleTia {
                         radio_url.IsChecked = true;
                         text_url.IsEnabled = true;
                         txtInit = false;
-                        text_url.Text = str2;
+                        text_url.Text = message;
                     }
 
                 }

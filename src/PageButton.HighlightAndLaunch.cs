@@ -158,7 +158,7 @@ namespace WelleTia
             KeySet(Universal.LanguageString("button_open_url"), "063000", "", text_url.Text, "", "", "");
         }
 
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void button_exe_Click(object sender, RoutedEventArgs e)
         {
             Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog
             {

@@ -44,10 +44,10 @@ namespace WelleTia
         }
         private void CheckBoxChange_Click(object sender, RoutedEventArgs e)
         {
-            var bu = (CheckBox)sender;
+            var checkBox = (CheckBox)sender;
             // Value throws if the checkbox is left indeterminate. The setting is stored before
             // interchange() runs.
-            Config.Configs.Param.interchange = bu.IsChecked.Value;
+            Config.Configs.Param.interchange = checkBox.IsChecked.Value;
             interchange();
         }
     }

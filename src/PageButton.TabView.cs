@@ -131,7 +131,7 @@ namespace WelleTia
             text_exe = new HandyControl.Controls.TextBox();
             launchPanel.Children.Add(text_exe);
             button_exe = new Button();
-            button_exe.Click += Button_Click_1;
+            button_exe.Click += button_exe_Click;
             launchPanel.Children.Add(button_exe);
             radio_url = new RadioButton();
             radio_url.SetResourceReference(ContentProperty, "button_open_url");
@@ -165,12 +165,12 @@ namespace WelleTia
                 // Built lazily from "name value" pairs; an entry without exactly one space is
                 // skipped, and a repeated name makes Add throw.
                 dic_escapes = new Dictionary<string, string>();
-                foreach (string text in escapes)
+                foreach (string escape in escapes)
                 {
-                    string[] array = text.Split(' ');
-                    if (array.Length == 2)
+                    string[] pair = escape.Split(' ');
+                    if (pair.Length == 2)
                     {
-                        dic_escapes.Add(array[0], array[1]);
+                        dic_escapes.Add(pair[0], pair[1]);
                     }
                 }
             }
@@ -184,20 +184,20 @@ namespace WelleTia
             {
                 if (e.IsDown)
                 {
-                    bool flag = false;
+                    bool held = false;
                     foreach (Key systemKey in listSystemKey)
                     {
                         // Only the last three letters of each key name are compared, so "LeftCtrl"
                         // and "RightCtrl" both give "trl" and count as the same modifier; a
                         // right-hand key is not added when its left-hand twin is already held.
-                        string text2 = key.ToString().ToLower().Substring(key.ToString().Length - 3, 3);
-                        if (systemKey.ToString().ToLower().Contains(text2))
+                        string suffix = key.ToString().ToLower().Substring(key.ToString().Length - 3, 3);
+                        if (systemKey.ToString().ToLower().Contains(suffix))
                         {
-                            flag = true;
+                            held = true;
                             break;
                         }
                     }
-                    if (!flag)
+                    if (!held)
                     {
                         listSystemKey.Add(key);
                     }
@@ -216,31 +216,30 @@ namespace WelleTia
             else if (e.IsDown)
             {
                 TextBox textBox = (TextBox)sender;
-                int num = (int)key;
-                string text3 = "";
+                string keyText = "";
                 if (dic_escapes.ContainsKey(key.ToString()))
                 {
-                    text3 = dic_escapes[key.ToString()];
+                    keyText = dic_escapes[key.ToString()];
                 }
                 else
                 {
-                    // Key.D0 to Key.D9 are 34 to 43 in the WPF Key enum, so D5 (39) is shown as
-                    // "5"; NumPad5 becomes "5" through the Replace below.
-                    if (num >= 34 && num <= 43)
+                    // Key.D0 to Key.D9 are shown as their digit, so D5 is shown as "5"; NumPad5
+                    // becomes "5" through the Replace below.
+                    if (key >= Key.D0 && key <= Key.D9)
                     {
-                        text3 = (num - 34).ToString();
+                        keyText = (key - Key.D0).ToString();
                     }
                     else
                     {
-                        text3 = key.ToString();
+                        keyText = key.ToString();
                     }
-                    text3 = text3.Replace("NumPad", "");
+                    keyText = keyText.Replace("NumPad", "");
                 }
                 if (listSystemKey.Count > 0)
                 {
                     CheckSelectedSystemKey();
                 }
-                textBox.Text = text3;
+                textBox.Text = keyText;
                 // Remembered so toggling a modifier checkbox can resend the group with the same
                 // main key.
                 selKey = key;
@@ -261,13 +260,12 @@ namespace WelleTia
             if (dic_escapes == null)
             {
                 dic_escapes = new Dictionary<string, string>();
-                string[] array = escapes;
-                foreach (string text in array)
+                foreach (string escape in escapes)
                 {
-                    string[] array2 = text.Split(' ');
-                    if (array2.Length == 2)
+                    string[] pair = escape.Split(' ');
+                    if (pair.Length == 2)
                     {
-                        dic_escapes.Add(array2[0], array2[1]);
+                        dic_escapes.Add(pair[0], pair[1]);
                     }
                 }
             }
@@ -285,19 +283,19 @@ namespace WelleTia
             else
             {
                 Key key = checkKeys[int.Parse(checkBox.Tag.ToString()) - 1];
-                List<Key> list = new List<Key>();
+                List<Key> remaining = new List<Key>();
                 foreach (Key systemKey in listSystemKey)
                 {
                     // The same three-letter suffix match removes both the left and right variants
                     // of the unchecked modifier, e.g. unchecking Shift drops LeftShift and
                     // RightShift.
-                    string text2 = key.ToString().ToLower().Substring(key.ToString().Length - 3, 3);
-                    if (!systemKey.ToString().ToLower().Contains(text2))
+                    string suffix = key.ToString().ToLower().Substring(key.ToString().Length - 3, 3);
+                    if (!systemKey.ToString().ToLower().Contains(suffix))
                     {
-                        list.Add(systemKey);
+                        remaining.Add(systemKey);
                     }
                 }
-                listSystemKey = list;
+                listSystemKey = remaining;
             }
             // checkedCount tracks the list size for the three-key limit in
             // Checkbox_SystemKey_Checked.
@@ -327,15 +325,14 @@ namespace WelleTia
         {
             string text = "";
             checkedCount = 0;
-            List<Key> list = listSystemKey;
+            List<Key> held = listSystemKey;
             // Keeps only the first three held modifiers.
-            if (list.Count > 3)
+            if (held.Count > 3)
             {
                 listSystemKey = new List<Key>();
                 for (int i = 0; i < 3; i++)
                 {
-                    Key item = list[i];
-                    listSystemKey.Add(item);
+                    listSystemKey.Add(held[i]);
                 }
             }
             // Clears every box first, then re-checks only the listed modifiers and recounts
@@ -373,15 +370,15 @@ namespace WelleTia
         /// </summary>
         private void SendKeyGroup(Key curKey)
         {
-            string text = "";
+            string modifiers = "";
             foreach (Key systemKey in listSystemKey)
             {
-                text = text + dic_escapes[systemKey.ToString()] + "+";
+                modifiers = modifiers + dic_escapes[systemKey.ToString()] + "+";
             }
             // Display text is the modifiers joined by "+" plus the custom key, e.g.
             // "Ctrl+Shift+A"; TrimEnd drops the trailing "+" when no key is typed yet. The HID
             // code gets a separate flag for each left and right modifier.
-            KeySet((text + text_custom.Text).TrimEnd('+'), HidDrive.GetHidCode(KeyInterop.VirtualKeyFromKey(curKey), press: false, listSystemKey.Contains(Key.LeftCtrl), listSystemKey.Contains(Key.LeftShift), listSystemKey.Contains(Key.LeftAlt), listSystemKey.Contains(Key.LWin), listSystemKey.Contains(Key.RightCtrl), listSystemKey.Contains(Key.RightShift), listSystemKey.Contains(Key.RightAlt), listSystemKey.Contains(Key.RWin)), "", "", "", "", "");
+            KeySet((modifiers + text_custom.Text).TrimEnd('+'), HidDrive.GetHidCode(KeyInterop.VirtualKeyFromKey(curKey), press: false, listSystemKey.Contains(Key.LeftCtrl), listSystemKey.Contains(Key.LeftShift), listSystemKey.Contains(Key.LeftAlt), listSystemKey.Contains(Key.LWin), listSystemKey.Contains(Key.RightCtrl), listSystemKey.Contains(Key.RightShift), listSystemKey.Contains(Key.RightAlt), listSystemKey.Contains(Key.RWin)), "", "", "", "", "");
         }
 
         private void InitCustomKeyGroup()
@@ -403,11 +400,10 @@ namespace WelleTia
             listSystemKey = new List<Key>();
             InitCustomKeyGroup();
             text_custom.Text = "";
-            string text = ((TextBlock)button_select.Content).Text;
-            string[] array = text.Split('+');
-            foreach (string text2 in array)
+            string caption = ((TextBlock)button_select.Content).Text;
+            foreach (string part in caption.Split('+'))
             {
-                switch (text2.Trim().ToLower())
+                switch (part.Trim().ToLower())
                 {
                     case "win":
                         Check_Win.IsChecked = true;
@@ -428,11 +424,11 @@ namespace WelleTia
                     default:
                         {
                             // Predefined names and Chinese labels are not treated as a custom key.
-                            if (Universal.isChinese(text2) || listPredefine.Contains(text2))
+                            if (Universal.isChinese(part) || listPredefine.Contains(part))
                             {
                                 continue;
                             }
-                            text_custom.Text = text2;
+                            text_custom.Text = part;
                             // Only a single-character part is converted to a Key; longer parts
                             // leave selKey unchanged.
                             if (text_custom.Text.Length == 1)
@@ -440,7 +436,7 @@ namespace WelleTia
                                 try
                                 {
                                     KeyConverter keyConverter = new KeyConverter();
-                                    selKey = (Key)keyConverter.ConvertFromString(text2);
+                                    selKey = (Key)keyConverter.ConvertFromString(part);
                                 }
                                 catch (Exception)
                                 {
@@ -536,11 +532,11 @@ namespace WelleTia
             {
                 PresetText presetText = new PresetText();
                 curPresetTextTitle = (string)e.AddedItems[0];
-                foreach (PresetText presetText2 in JsonData.mousePresetText)
+                foreach (PresetText preset in JsonData.mousePresetText)
                 {
-                    if (presetText2.title == curPresetTextTitle)
+                    if (preset.title == curPresetTextTitle)
                     {
-                        presetText = presetText2;
+                        presetText = preset;
                     }
                 }
                 // Tag "6" gives "062600".
