@@ -39,11 +39,11 @@ namespace WelleTia
         private static extern bool PostMessage(int hwnd, uint msg, IntPtr wparam, IntPtr lparam);
         [DllImport("user32.dll", EntryPoint = "LoadKeyboardLayout")]
         static extern IntPtr LoadKeyboardLayout(string pwszKLID, uint flags);
-        private static uint wm_in = 0x0050;
-        private static int hw_board = 0xffff;
+        private static uint WM_INPUTLANGCHANGEREQUEST = 0x0050;
+        private static int HWND_BROADCAST = 0xffff;
         private static string en = "00000409";
         private static string cn = "00000804";
-        private static uint klf= 0x00000001;
+        private static uint KLF_ACTIVATE= 0x00000001;
 
         /// <summary>
         /// Returns the culture name of the current input language, e.g. "zh-CN".
@@ -228,7 +228,7 @@ namespace WelleTia
                         {
                             languageBack = false;
                         }
-                        PostMessage(hw_board, wm_in, IntPtr.Zero, LoadKeyboardLayout(en, klf));
+                        PostMessage(HWND_BROADCAST, WM_INPUTLANGCHANGEREQUEST, IntPtr.Zero, LoadKeyboardLayout(en, KLF_ACTIVATE));
                         Console.WriteLine(GetCultureType());
                         list_info.SelectedIndex = 0;
                     }
@@ -236,7 +236,7 @@ namespace WelleTia
                     {
                         if (languageBack)
                         {
-                            PostMessage(hw_board, wm_in, IntPtr.Zero, LoadKeyboardLayout(cn, klf));
+                            PostMessage(HWND_BROADCAST, WM_INPUTLANGCHANGEREQUEST, IntPtr.Zero, LoadKeyboardLayout(cn, KLF_ACTIVATE));
                         }
                     }
 
@@ -353,7 +353,6 @@ namespace WelleTia
                     int index_rename = list_box.ItemContainerGenerator.IndexFromContainer(lbi_rename);
                     list_box.SelectedIndex = index_rename;
                     //填充到SelMacro
-                    selMacro = new Macro();
                     selMacro = (Macro)obj_item_rename;
                     Grid_Rename.Visibility = Visibility.Visible;
                     Grid_Rename.Tag = "1";
@@ -367,7 +366,6 @@ namespace WelleTia
                     int index_delete = list_box.ItemContainerGenerator.IndexFromContainer(lbi_delete);
                     list_box.SelectedIndex = index_delete;
                     //填充到SelMacro
-                    selMacro = new Macro();
                     selMacro = (Macro)obj_item_delete;
                     if (selMacro != null)
                     {
@@ -694,7 +692,7 @@ namespace WelleTia
             }
         }
 
-        private void ScanerHook_KeborderEvent(KeyEventArgs keyEvent)
+        private void RecordKeyEvent(KeyEventArgs keyEvent)
         {
             // With Alt held, WPF reports Key.System and puts the real key in SystemKey. Taking
             // SystemKey makes Alt combinations record the actual key.
@@ -791,7 +789,6 @@ namespace WelleTia
             {
                 btn_export.IsEnabled = true;
                 string interval = "";
-                selMacro = new Macro();
                 selMacro = (Macro)e.AddedItems[0];
                 list_info.DataContext = null;
                 buttonStatus.IsEdit = false;
@@ -933,7 +930,7 @@ namespace WelleTia
         {
             if (record_mode == 1 || record_mode == 2)
             {
-                ScanerHook_KeborderEvent(e);
+                RecordKeyEvent(e);
                 // Handled keeps recorded keys from also acting on the page, such as Space or Enter
                 // pressing the focused button.
                 e.Handled = true;
@@ -944,7 +941,7 @@ namespace WelleTia
         {
             if (record_mode == 1 || record_mode == 2)
             {
-                ScanerHook_KeborderEvent(e);
+                RecordKeyEvent(e);
                 e.Handled = true;
             }
         }
@@ -958,7 +955,6 @@ namespace WelleTia
 
         private void text_interval_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            int _key = (int)e.Key;
             if (e.Key == Key.Back || e.Key == Key.Delete)
             {
                 e.Handled = false;
@@ -967,9 +963,9 @@ namespace WelleTia
 
 
 
-            // In WPF, Key values 34–43 are D0–D9 and 74–83 are NumPad0–NumPad9. Apart from Back
-            // and Delete above, every other key is swallowed, including Tab and the arrow keys.
-            if (_key >= 34 && _key <= 43 || _key >= 74 && _key <= 83)
+            // Only D0–D9 and NumPad0–NumPad9 pass. Apart from Back and Delete above, every other
+            // key is swallowed, including Tab and the arrow keys.
+            if (e.Key >= Key.D0 && e.Key <= Key.D9 || e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9)
             {
                 e.Handled = false;
             }
@@ -1026,12 +1022,12 @@ namespace WelleTia
             if (dic_escapes == null)
             {
                 dic_escapes = new Dictionary<string, string>();
-                foreach (string s in escapes)
+                foreach (string escape in escapes)
                 {
-                    string[] _str = s.Split(' ');
-                    if (_str.Length == 2)
+                    string[] pair = escape.Split(' ');
+                    if (pair.Length == 2)
                     {
-                        dic_escapes.Add(_str[0], _str[1]);
+                        dic_escapes.Add(pair[0], pair[1]);
                     }
                 }
             }
@@ -1049,7 +1045,7 @@ namespace WelleTia
                 if (e.IsDown)                                           //按下操作
                 {
                     bool exist = false;
-                    foreach (Key _k in listSystemKey)
+                    foreach (Key systemKey in listSystemKey)
                     {
                         // Left and right variants of a modifier are matched by the last three
                         // letters of the name. "LeftCtrl" gives "trl", so a RightCtrl press while
@@ -1057,7 +1053,7 @@ namespace WelleTia
                         // "ift" (Shift) and "win" (LWin/RWin). A release removes only the exact
                         // key.
                         string last3 = key.ToString().ToLower().Substring(key.ToString().Length - 3, 3);
-                        if (_k.ToString().ToLower().Contains(last3))
+                        if (systemKey.ToString().ToLower().Contains(last3))
                         {
                             exist = true;
                             break;
@@ -1084,7 +1080,6 @@ namespace WelleTia
             else
             {
                 TextBox tb = (TextBox)sender;
-                int _key = (int)key;
                 string text = "";
                 if (dic_escapes.ContainsKey(key.ToString()))
                 {
@@ -1092,10 +1087,10 @@ namespace WelleTia
                 }
                 else
                 {
-                    if (_key >= 34 && _key <= 43)
+                    if (key >= Key.D0 && key <= Key.D9)
                     {
-                        // Subtracting 34 gives the digit, e.g. Key.D7 (41) gives "7".
-                        text = (_key - 34).ToString();
+                        // Subtracting Key.D0 gives the digit, e.g. Key.D7 gives "7".
+                        text = (key - Key.D0).ToString();
                     }
                     else
                     {
