@@ -97,7 +97,7 @@ namespace WelleTia
                         {
                             InitMouseFwData();
 
-                            var type = DongleExists(out Config.sDongleVer);
+                            DongleExists(out Config.sDongleVer);
 
                             InitDongleFwData();
 
@@ -106,7 +106,7 @@ namespace WelleTia
                         }
                         else
                         {
-                            var type = DongleExists(out Config.sDongleVer);
+                            DongleExists(out Config.sDongleVer);
 
                             InitDongleFwData();
 
@@ -170,7 +170,7 @@ namespace WelleTia
 
                             InitMouseFwData();
 
-                            var type = DongleExists(out Config.sDongleVer);
+                            DongleExists(out Config.sDongleVer);
 
                             InitDongleFwData();
                         }
@@ -197,9 +197,9 @@ namespace WelleTia
 
         private void Page_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            bool TT = (bool)e.NewValue;
+            bool isVisible = (bool)e.NewValue;
 
-            if (TT)
+            if (isVisible)
             {
                 InitDeviceName();
 
@@ -209,7 +209,7 @@ namespace WelleTia
                 // empty.
                 if (Config.sDongleVer.Length == 0)
                 {
-                    var type = DongleExists(out Config.sDongleVer);
+                    DongleExists(out Config.sDongleVer);
                 }
 
                 InitDongleFwData();
@@ -327,18 +327,18 @@ namespace WelleTia
 
                         if (strData.Length >= 2)
                         {
-                            string tempStr1 = strData[1];
+                            string versionField = strData[1];
 
-                            string[] tempStr2 = tempStr1.Split('.');
+                            string[] numbers = versionField.Split('.');
 
-                            for (int i = 0; i < tempStr2.Length; i++)
+                            for (int i = 0; i < numbers.Length; i++)
                             {
-                                int wer = int.Parse(tempStr2[i]);
+                                int number = int.Parse(numbers[i]);
 
-                                tempStr2[i] = wer.ToString();
+                                numbers[i] = number.ToString();
                             }
 
-                            version = String.Join(".", tempStr2);
+                            version = String.Join(".", numbers);
 
                             version += ".0.0";
 
@@ -400,10 +400,10 @@ namespace WelleTia
 
             // Proceeds only when the bundled file's number is greater than the device's. An equal
             // or lower file, or none, shows the "unable3" message.
-            bool isDowngrade = fileFwVer.Length > 0 && int.Parse(fileFwVer.Replace(".", "")) > int.Parse(JsonData.firmware.Replace(".", ""));
+            bool isNewer = fileFwVer.Length > 0 && int.Parse(fileFwVer.Replace(".", "")) > int.Parse(JsonData.firmware.Replace(".", ""));
             
 
-            if (!isDowngrade)
+            if (!isNewer)
             {
             
                 MessageBoxHelper.Info((string)Application.Current.Resources["about_fw_upgrade_unable3"], Universal.LanguageString("tips"), (callback) =>
@@ -457,10 +457,10 @@ namespace WelleTia
             
             // Same rule for the receiver. The receiver's version is not guarded here, so a
             // non-numeric value makes int.Parse throw.
-            bool isDowngrade = fileDongleVer.Length > 0 && int.Parse(fileDongleVer.Replace(".", "")) > int.Parse(Config.sDongleVer.Replace(".", ""));
+            bool isNewer = fileDongleVer.Length > 0 && int.Parse(fileDongleVer.Replace(".", "")) > int.Parse(Config.sDongleVer.Replace(".", ""));
 
 
-            if (!isDowngrade)
+            if (!isNewer)
             {
 
                 MessageBoxHelper.Info(Universal.LanguageString("about_fw_upgrade_unable3"), Universal.LanguageString("tips"), (callback) =>
@@ -564,7 +564,7 @@ namespace WelleTia
             if(e.Data != null)
             {
 
-                LogHelper.logInfo(e.Data.ToString());
+                LogHelper.logInfo(e.Data);
 
                 // A failure line is checked first, so it is never read as a progress line. The
                 // last progress line also ends with "download done.", so that check stands on its
@@ -765,19 +765,19 @@ namespace WelleTia
 
             int length = str.Length;
 
-            // The last character of the file is the startup flag. It becomes '1' (49) or '0' (48),
-            // so "...=0" turns into "...=1". An empty file makes Substring throw.
-            string strOne = str.Substring(0, length - 1);
+            // The last character of the file is the startup flag. It becomes '1' or '0', so
+            // "...=0" turns into "...=1". An empty file makes Substring throw.
+            string withoutFlag = str.Substring(0, length - 1);
 
-            char StrTwo1 = Config.isStartup ? (char)49 : (char)48;
+            char flag = Config.isStartup ? '1' : '0';
 
-            string finaltr = strOne + StrTwo1;
+            string updated = withoutFlag + flag;
 
             Console.WriteLine("原始字符串: " + str);
-            Console.WriteLine("替换后字符串: " + finaltr);
+            Console.WriteLine("替换后字符串: " + updated);
 
             // The text is written back lowercased and without the trailing newline.
-            File.WriteAllText(filePathStart, finaltr);
+            File.WriteAllText(filePathStart, updated);
 
             // The ini flag is written before the shortcut change, so a failing shortcut step still
             // leaves the flag updated.
