@@ -61,9 +61,8 @@ namespace WelleTia.Common
         {
             try
             {
-                object obj = lockobj;
                 string result;
-                lock (obj)
+                lock (lockobj)
                 {
                     Task<string> task = Task.Run(async () =>
                     {

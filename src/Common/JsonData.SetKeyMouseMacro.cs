@@ -18,17 +18,15 @@ namespace WelleTia.Common
                 if (keyCode.StartsWith("10"))
                 {
                     JsonData.Init_MouseMacro();
-                    foreach (Macro menuInfo in JsonData.mouseMacro)
+                    foreach (Macro macro in JsonData.mouseMacro)
                     {
-                        if (menuInfo.title == Config.Configs.Param[JsonData.keys[i]].title.ToString())
+                        if (macro.title == Config.Configs.Param[JsonData.keys[i]].title.ToString())
                         {
-                            string[] macroInfos = menuInfo.MacroInfos;
-                            if (macroInfos.Length == 0)
+                            if (macro.MacroInfos.Length == 0)
                             {
                                 // Returns the localized message naming the first macro with no
                                 // steps.
-                                string result = string.Format((string)Application.Current.Resources["button_macro_tips4"], menuInfo.title);
-                                return result;
+                                return string.Format((string)Application.Current.Resources["button_macro_tips4"], macro.title);
                             }
                         }
                     }
@@ -41,12 +39,12 @@ namespace WelleTia.Common
             List<string> list = new List<string>();
             // The same 64-byte array is passed to both the hand-switch call and the final batch
             // write.
-            byte[] array = new byte[64];
-            bool flag = false;
+            byte[] ack = new byte[64];
+            bool leftRightInBuffer = false;
             bool interchange = Config.Configs.Param.interchange.ToObject<bool>();
             if (interchange)
             {
-                HidDrive.set_switching_hands_mus(1, array);
+                HidDrive.set_switching_hands_mus(1, ack);
                 bool leftIsRight = Config.Configs.Param.left.title.ToString() == "鼠标右键" || Config.Configs.Param.left.title.ToString() == "Right";
                 bool rightIsLeft = Config.Configs.Param.right.title.ToString() == "鼠标左键" || Config.Configs.Param.right.title.ToString() == "Left";
                 if (leftIsRight && rightIsLeft)
@@ -57,12 +55,12 @@ namespace WelleTia.Common
                     buffer += "460301";
                     buffer += "480801ffffff0000";
                     buffer += "480802ffffff0000";
-                    flag = true;
+                    leftRightInBuffer = true;
                 }
             }
             else
             {
-                HidDrive.set_switching_hands_mus(0, array);
+                HidDrive.set_switching_hands_mus(0, ack);
                 if ((Config.Configs.Param.left.title.ToString() == "鼠标左键" || Config.Configs.Param.left.title.ToString() == "Left")
                     && (Config.Configs.Param.right.title.ToString() == "鼠标右键" || Config.Configs.Param.right.title.ToString() == "Right"))
                 {
@@ -70,7 +68,7 @@ namespace WelleTia.Common
                     buffer += "460300";
                     buffer += "480801ffffff0000";
                     buffer += "480802ffffff0000";
-                    flag = true;
+                    leftRightInBuffer = true;
                 }
             }
             for (int i = 0; i < JsonData.keys.Length; i++)
@@ -87,12 +85,10 @@ namespace WelleTia.Common
                     {
                         if (item.title == Config.Configs.Param[JsonData.keys[i]].title.ToString())
                         {
-                            string[] parts = item.MacroInfos;
                             StringBuilder stringBuilder = new StringBuilder();
-                            string[] macroInfos = item.MacroInfos;
-                            foreach (string line in macroInfos)
+                            foreach (string line in item.MacroInfos)
                             {
-                                parts = line.Split(' ');
+                                string[] parts = line.Split(' ');
                                 string stepCode;
                                 // A 6-char field is taken as a ready code head; otherwise it is a
                                 // numeric key code, with "↓" marking a press.
@@ -127,7 +123,7 @@ namespace WelleTia.Common
                             macroIndex++;
                         }
                     }
-                    switch (JsonData.keys[i].ToString())
+                    switch (JsonData.keys[i])
                     {
                         case "left":
                             if (Config.Configs.Param.left.macro_loop_count.ToString() == "")
@@ -206,7 +202,7 @@ namespace WelleTia.Common
                 {
                     // When the swap block already wrote left and right, skipping them here keeps
                     // each button from appearing twice in the batch.
-                    if (flag && (JsonData.keys[i].Equals("left") || JsonData.keys[i].Equals("right")))
+                    if (leftRightInBuffer && (JsonData.keys[i].Equals("left") || JsonData.keys[i].Equals("right")))
                     {
                         continue;
                     }
@@ -240,7 +236,7 @@ namespace WelleTia.Common
             {
                 data[j / 2] = Convert.ToByte(packet.Substring(j, 2), 16);
             }
-            int setResult = HidDrive.set_vendor_defined(data, data.Length, array);
+            int setResult = HidDrive.set_vendor_defined(data, data.Length, ack);
             if (setResult < 0)
             {
                 list.Add("按键");
