@@ -436,65 +436,65 @@ namespace WelleTia.Common
                 // The press flag is bit 0x80 of the second byte, so A "000400" becomes "008400".
                 if (press)
                 {
-                    byte tmp2 = Convert.ToByte(baseStr.Substring(2, 2), 16);
-                    tmp2 |= 0x80;
-                    baseStr = baseStr.Substring(0, 2) + tmp2.ToString("X2") + baseStr.Substring(4, 2);
+                    byte keyByte = Convert.ToByte(baseStr.Substring(2, 2), 16);
+                    keyByte |= 0x80;
+                    baseStr = baseStr.Substring(0, 2) + keyByte.ToString("X2") + baseStr.Substring(4, 2);
                 }
 
-                byte tmp = 0;
+                byte modifiers = 0;
                 // This is read after the press flag is applied, so a pressed key keeps 0x80 in the
                 // combined code.
-                string zero = baseStr.Substring(2, 2);
+                string keyHex = baseStr.Substring(2, 2);
                 // Any modifier flag turns the result into 05, then the accumulated modifier mask,
                 // then the key byte. The trailing 00 is dropped. Each branch rebuilds the string
                 // from the running mask, so the order of the checks does not matter. Example: C
                 // pressed with lControl and lShift gives mask 03 and "050386".
                 if (lControl)
                 {
-                    tmp |= 1;
-                    baseStr = $"05{tmp:X2}{zero}";
+                    modifiers |= 1;
+                    baseStr = $"05{modifiers:X2}{keyHex}";
                 }
 
                 if (rControl)
                 {
-                    tmp |= 16;
-                    baseStr = $"05{tmp:X2}{zero}";
+                    modifiers |= 16;
+                    baseStr = $"05{modifiers:X2}{keyHex}";
                 }
 
                 if (lShift)
                 {
-                    tmp |= 2;
-                    baseStr = $"05{tmp:X2}{zero}";
+                    modifiers |= 2;
+                    baseStr = $"05{modifiers:X2}{keyHex}";
                 }
 
                 if (rShift)
                 {
-                    tmp |= 32;
-                    baseStr = $"05{tmp:X2}{zero}";
+                    modifiers |= 32;
+                    baseStr = $"05{modifiers:X2}{keyHex}";
                 }
 
                 if (lAlt)
                 {
-                    tmp |= 4;
-                    baseStr = $"05{tmp:X2}{zero}";
+                    modifiers |= 4;
+                    baseStr = $"05{modifiers:X2}{keyHex}";
                 }
 
                 if (rAlt)
                 {
-                    tmp |= 64;
-                    baseStr = $"05{tmp:X2}{zero}";
+                    modifiers |= 64;
+                    baseStr = $"05{modifiers:X2}{keyHex}";
                 }
 
                 if (lWin)
                 {
-                    tmp |= 8;
-                    baseStr = $"05{tmp:X2}{zero}";
+                    modifiers |= 8;
+                    baseStr = $"05{modifiers:X2}{keyHex}";
                 }
 
                 if (rWin)
                 {
-                    tmp |= 128;
-                    baseStr = $"05{tmp:X2}{zero}";
+                    modifiers |= 128;
+                    baseStr = $"05{modifiers:X2}{keyHex}";
                 }
 
                 return baseStr;
@@ -519,9 +519,9 @@ namespace WelleTia.Common
                 baseStr = _hidMediaScan[k];
                 if (press)
                 {
-                    byte tmp2 = Convert.ToByte(baseStr.Substring(4, 2), 16);
-                    tmp2 |= 0x80;
-                    baseStr = baseStr.Substring(0, 4) + tmp2.ToString("X2");
+                    byte lastByte = Convert.ToByte(baseStr.Substring(4, 2), 16);
+                    lastByte |= 0x80;
+                    baseStr = baseStr.Substring(0, 4) + lastByte.ToString("X2");
                 }
 
             }
@@ -593,8 +593,7 @@ namespace WelleTia.Common
         /// </summary>
         public static bool DongleExists(out string devVer)
         {
-            bool ret = DongleExists(VID, Dongle_PID, 0xFF60, 0x2, out devVer);
-            return ret;
+            return DongleExists(VID, Dongle_PID, 0xFF60, 0x2, out devVer);
         }
 
         private static bool DongleExists(int vid, int pid, int usagePage, int usage, out string devVer)
@@ -612,14 +611,14 @@ namespace WelleTia.Common
                     continue;
                 }
                 string product = Marshal.PtrToStringUni(item.product_string).ToLower();
-                string t = item.revision.ToString("X4");
-                byte[] arr = new byte[t.Length / 2];
-                for (int k = 0; k < arr.Length; ++k)
+                string revisionHex = item.revision.ToString("X4");
+                byte[] revisionBytes = new byte[revisionHex.Length / 2];
+                for (int k = 0; k < revisionBytes.Length; ++k)
                 {
-                    arr[k] = Convert.ToByte(t.Substring(k * 2, 2), 16);
+                    revisionBytes[k] = Convert.ToByte(revisionHex.Substring(k * 2, 2), 16);
                 }
 
-                devVer = string.Join(".", arr);
+                devVer = string.Join(".", revisionBytes);
                 devVer = devVer + ".0.0";
                 return true;
             }

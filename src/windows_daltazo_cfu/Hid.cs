@@ -285,9 +285,8 @@ namespace windows_daltazo_cfu
                 // A device without a product string gives "".
                 if (!HidD_GetProductString(file, deviceStrIntPtr, 512))
                     Marshal.WriteInt16(deviceStrIntPtr, 0);
-                string productesr = Marshal.PtrToStringAuto(deviceStrIntPtr);
-                productStr = productesr;
-                Debug.WriteLine("ProductString=" + productesr);
+                productStr = Marshal.PtrToStringAuto(deviceStrIntPtr);
+                Debug.WriteLine("ProductString=" + productStr);
 
                 Marshal.FreeHGlobal(deviceStrIntPtr);
                 CloseHandle(file);
