@@ -289,10 +289,8 @@ namespace WelleTia
                 shortcut.Save();
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string msg = ex.Message;
-                msg = "";
             }
             return false;
         }

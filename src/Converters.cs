@@ -13,12 +13,12 @@ namespace WelleTia
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
 			string strText = value?.ToString() ?? "";
-			int intSum = 0;
-			if (int.TryParse(parameter?.ToString(), out intSum))
+			int maxLength = 0;
+			if (int.TryParse(parameter?.ToString(), out maxLength))
 			{
-				if (strText.Length > intSum)
+				if (strText.Length > maxLength)
 				{
-					return strText.Substring(0, intSum) + "...";
+					return strText.Substring(0, maxLength) + "...";
 				}
 				else
 					return strText;
@@ -33,9 +33,9 @@ namespace WelleTia
 		{
 			if (string.IsNullOrEmpty(str))
 				return 0;
-			System.Text.ASCIIEncoding n = new System.Text.ASCIIEncoding();
+			System.Text.ASCIIEncoding ascii = new System.Text.ASCIIEncoding();
 			int length = 0;
-			byte[] encodingBytes = n.GetBytes(str);
+			byte[] encodingBytes = ascii.GetBytes(str);
 			for (int i = 0; i < encodingBytes.Length; i++)
 			{
 				if (encodingBytes[i] == (byte)63)//?的acsii值为63在这里用作汉字标识  
@@ -70,7 +70,7 @@ namespace WelleTia
 				}
 				else
 				{
-					flag = parameter.Equals("true") ? true : false;
+					flag = parameter.Equals("true");
 				}
 			}
 			else
@@ -86,9 +86,7 @@ namespace WelleTia
 		public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
 			// Throws when value is not a bool.
-			bool flag = (bool)value;
-
-			return flag;
+			return (bool)value;
 		}
 	}
 

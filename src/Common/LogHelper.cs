@@ -95,7 +95,7 @@ namespace WelleTia.Common
                 if (directoryInfo.Exists)
                 {
                     //获取当前目录下的所有文件夹
-                    DirectoryInfo[] d = directoryInfo.GetDirectories();
+                    DirectoryInfo[] folders = directoryInfo.GetDirectories();
 
                     // Cleanup runs only when the attributes equal Directory exactly; with any
                     // other flag set, nothing is deleted.
@@ -105,10 +105,10 @@ namespace WelleTia.Common
                     if (fileAttributes == FileAttributes.Directory)
                     {
                         //遍历所有文件夹
-                        foreach (DirectoryInfo d3 in d)
+                        foreach (DirectoryInfo folder in folders)
                         {
                             //获取文件创建日期和当前时间的差值
-                            TimeSpan diff = dtNow - d3.CreationTime;
+                            TimeSpan diff = dtNow - folder.CreationTime;
                             // Days counts whole days, truncated. With saveDay 7, a folder 8 days 2
                             // hours old (Days 8) goes, and one 7 days 23 hours old stays.
                             int day = diff.Days;
@@ -116,7 +116,7 @@ namespace WelleTia.Common
                             //如果大于保留天数,就删除
                             if (day > saveDay)
                             {
-                                Directory.Delete(d3.FullName, true);
+                                Directory.Delete(folder.FullName, true);
                             }
                         }
                     }

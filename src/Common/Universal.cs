@@ -83,7 +83,6 @@ namespace WelleTia.Common
         // 判断字符串中的数字
         public static bool IsNumber(string str)
         {
-            bool flag = false;
             // Returns true as soon as any character is numeric in Unicode terms. An empty string
             // gives false.
             for (int i = 0; i < str.Length; i++)
@@ -93,7 +92,7 @@ namespace WelleTia.Common
                     return true;
                 }
             }
-            return flag;
+            return false;
         }
 
         // 判断字符串中的字母
@@ -105,16 +104,16 @@ namespace WelleTia.Common
         // 判断字符串中的中文
         public static bool isChinese(string str)
         {
-            bool flag = false;
+            bool found = false;
             for (int i = 0; i < str.Length; i++)
             {
                 // Any character above 127 counts, not only Chinese ones.
                 if (str[i] > 127)
                 {
-                    flag = true;
+                    found = true;
                 }
             }
-            return flag;
+            return found;
         }
     }
 }
