@@ -126,14 +126,14 @@ namespace WelleTia
         {
             // A saved stage beyond the current count falls back to index 1. For example, dpiIndex
             // 6 with 4 stages selects the second stage.
-            int s = Config.Configs["Param"]["dpiIndex"];
-            if (s >= this.list_box.Items.Count)
+            int dpiIndex = Config.Configs["Param"]["dpiIndex"];
+            if (dpiIndex >= this.list_box.Items.Count)
             {
                 this.list_box.SelectedIndex = 1;
             }
             else
             {
-                this.list_box.SelectedIndex = s;
+                this.list_box.SelectedIndex = dpiIndex;
             }
         }
 
@@ -225,14 +225,14 @@ namespace WelleTia
                 }
                 this.list_box.ItemsSource = collections;
 
-                int count = Config.Configs["Param"]["dpiIndex"];
-                if (count >= list_box.Items.Count)
+                int dpiIndex = Config.Configs["Param"]["dpiIndex"];
+                if (dpiIndex >= list_box.Items.Count)
                 {
                     list_box.SelectedIndex = 1;
                 }
                 else
                 {
-                    list_box.SelectedIndex = count;
+                    list_box.SelectedIndex = dpiIndex;
                 }
             }
         }
@@ -456,8 +456,7 @@ namespace WelleTia
             if (y < 0) y = 0; else if (y > cHeight) y = cHeight;
             Canvas.SetLeft(thumb, x);
             Canvas.SetTop(thumb, y);
-            var pos = e.GetPosition(canvas);
-            GetAreaColor(pos);
+            GetAreaColor(position);
         }
         /// <summary>
         /// 拖动拾色圆点
@@ -615,9 +614,8 @@ namespace WelleTia
         /// <param name="e"></param>
         private void combo_GotFocus(object sender, RoutedEventArgs e)
         {
-            ListBox l = this.list_box;
             // The list selection is restored from the saved dpiIndex.
-            l.SelectedIndex = Config.Configs["Param"]["dpiIndex"];
+            this.list_box.SelectedIndex = Config.Configs["Param"]["dpiIndex"];
         }
 
         /// <summary>
