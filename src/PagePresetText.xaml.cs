@@ -86,7 +86,6 @@ namespace WelleTia {
                     int index = list_box.ItemContainerGenerator.IndexFromContainer(listBoxItem);
                     list_box.SelectedIndex = index;
 
-                    selPresetText = new PresetText();
                     selPresetText = (PresetText)dataContext;
 
                     Grid_Rename.Visibility = Visibility.Visible;
@@ -95,14 +94,13 @@ namespace WelleTia {
                     RenamePresetText();
                     break;
                 case "12":
-                    Button button2 = sender as Button;
-                    ListBoxItem listBoxItem2 = this.FindParent<ListBoxItem>(button2);
-                    object dataContext2 = listBoxItem2.DataContext;
-                    int index2 = list_box.ItemContainerGenerator.IndexFromContainer(listBoxItem2);
-                    list_box.SelectedIndex = index2;
+                    Button deleteButton = sender as Button;
+                    ListBoxItem deleteItem = this.FindParent<ListBoxItem>(deleteButton);
+                    object deleteContext = deleteItem.DataContext;
+                    int deleteIndex = list_box.ItemContainerGenerator.IndexFromContainer(deleteItem);
+                    list_box.SelectedIndex = deleteIndex;
 
-                    selPresetText = new PresetText();
-                    selPresetText = (PresetText)dataContext2;
+                    selPresetText = (PresetText)deleteContext;
 
                     if (selPresetText is not null) {
                         DeleteSelectPresetText();
@@ -247,15 +245,15 @@ namespace WelleTia {
             };
 
             if (ofd.ShowDialog() == true) {
-                string f = File.ReadAllText(ofd.FileName);
+                string text = File.ReadAllText(ofd.FileName);
 
                 // The Contains check guarantees Split returns at least two parts, so index 1 below
                 // exists.
-                if (!string.IsNullOrEmpty(f) && f.Contains("↖")) {
-                    string[] device_name = f.Split(new[] { '↖' }, 2);
-                    if (device_name.Length != 0) {
+                if (!string.IsNullOrEmpty(text) && text.Contains("↖")) {
+                    string[] parts = text.Split(new[] { '↖' }, 2);
+                    if (parts.Length != 0) {
                         // Part 0 is the title and part 1 the content, which keeps any further ↖.
-                        string title = device_name[0];
+                        string title = parts[0];
 
                         PresetText isSameNameExist = JsonData.mousePresetText.FirstOrDefault(ma => ma.title.Equals(title));
                         if (isSameNameExist is not null) {
@@ -276,7 +274,7 @@ namespace WelleTia {
                         PresetText insert = new PresetText();
                         insert.id = DateTime.Now.Ticks.ToString();
                         insert.title = title;
-                        insert.content = device_name[1];
+                        insert.content = parts[1];
                         JsonData.mousePresetText.Add(insert);
 
                         list_box.SelectedIndex = JsonData.mousePresetText.Count - 1;
@@ -403,7 +401,6 @@ namespace WelleTia {
                 btn_export.IsEnabled = true;
                 txt_content.IsEnabled = true;
 
-                selPresetText = new PresetText();
                 selPresetText = (PresetText)e.AddedItems[0];
 
                 txt_content.Text = selPresetText.content;
