@@ -10,12 +10,12 @@ namespace WelleTia.Common
         {
             Task<bool> res = Task.Run(() =>
                {
-                   var s = GetJson(path);
+                   var imported = GetJson(path);
                    // A missing file leaves user and the profile's file as they are.
-                   if (s == null)
+                   if (imported == null)
                        return false;
 
-                   user = s;
+                   user = imported;
 
                    SaveParam("", file);
                    return true;

@@ -148,12 +148,12 @@ namespace WelleTia.Common
                     {
                         // With neither file nor tag given, the current module's name picks the
                         // folder.
-                        string tip = Config.Configs.Module.module.ToString();
-                        if (tip.Contains("配置"))
+                        string module = Config.Configs.Module.module.ToString();
+                        if (module.Contains("配置"))
                         {
-                            tip = tip.Replace("配置", "Profile");
+                            module = module.Replace("配置", "Profile");
                         }
-                        filename = AppDomain.CurrentDomain.BaseDirectory + "\\configs\\" + tip + "\\user.json";                      
+                        filename = AppDomain.CurrentDomain.BaseDirectory + "\\configs\\" + module + "\\user.json";                      
                     }
 
                 }

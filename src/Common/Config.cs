@@ -92,8 +92,8 @@ namespace WelleTia.Common
         {
             bool init = true;
             GetDirectory();
-            var page = AppDomain.CurrentDomain.BaseDirectory + "\\configs\\module.json";
-            Configs.Module = GetJson(page);
+            var path = AppDomain.CurrentDomain.BaseDirectory + "\\configs\\module.json";
+            Configs.Module = GetJson(path);
             // A null result from GetJson is reported as a failed read.
             if (Configs.Module == null)
                 init = false;
@@ -106,9 +106,9 @@ namespace WelleTia.Common
             // Any serialize or write error is swallowed and reported as false.
             try
             {
-                var page = AppDomain.CurrentDomain.BaseDirectory + "\\configs\\module.json";
-                string shadow = JsonConvert.SerializeObject(Configs.Module);
-                File.WriteAllText(page, shadow);
+                var path = AppDomain.CurrentDomain.BaseDirectory + "\\configs\\module.json";
+                string json = JsonConvert.SerializeObject(Configs.Module);
+                File.WriteAllText(path, json);
                 state = true;
             }
             catch (Exception)

@@ -100,12 +100,12 @@ namespace WelleTia.Common
                 Type thatType = kv.Value?.GetType();
                 if (thatType == typeof(JArray))
                 {
-                    List<string> autos = new List<string>();
+                    List<string> strings = new List<string>();
                     foreach (JToken token in (JArray)kv.Value)
                     {
-                        autos.Add(token.ToString());
+                        strings.Add(token.ToString());
                     }
-                    value = autos.ToArray();
+                    value = strings.ToArray();
                 }
                 if (value is Dictionary<string, object>)
                     value = ((Dictionary<string, object>)value).GetObject(prop.PropertyType);

@@ -43,13 +43,13 @@ namespace WelleTia.Common
             // The return code is logged; a failed read leaves the settings as they are.
             int ret = HidDrive.getdpi_mus(dpi_info);
 
-            string s1 = "";
+            string hex = "";
             for (int i = 0; i < dpi_info.Length; i++)
             {
-                s1 += dpi_info[i].ToString("x2") + " ";
+                hex += dpi_info[i].ToString("x2") + " ";
             }
-            Console.WriteLine(s1);
-            LogHelper.logInfo("get - " + s1);
+            Console.WriteLine(hex);
+            LogHelper.logInfo("get - " + hex);
 
             LogHelper.logInfo($"result - {ret}");
             if (ret < 0)
