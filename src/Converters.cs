@@ -38,7 +38,7 @@ namespace WelleTia
 			byte[] encodingBytes = ascii.GetBytes(str);
 			for (int i = 0; i < encodingBytes.Length; i++)
 			{
-				if (encodingBytes[i] == (byte)63)//?的acsii值为63在这里用作汉字标识  
+				if (encodingBytes[i] == 63)//?的acsii值为63在这里用作汉字标识  
 				{
 					length = length + 2;
 				}

@@ -138,8 +138,8 @@ namespace WelleTia
 			}
 			Console.WriteLine($"keycode:{keycode}");
 			String topath = "";
-			string t = "";
-			String val = "";
+			string presetText = "";
+			String url = "";
 			switch (keycode)
 			{
 				case "061100":
@@ -192,52 +192,52 @@ namespace WelleTia
 					}
 					break;
 				case "063100":
-					val = Config.Configs.Param.left.message;
-					OpenUrl(val);
+					url = Config.Configs.Param.left.message;
+					OpenUrl(url);
 					break;
 				case "063200":
-					val = Config.Configs.Param.right.message;
-					OpenUrl(val);
+					url = Config.Configs.Param.right.message;
+					OpenUrl(url);
 					break;
 				case "063300":
-					val = Config.Configs.Param.wheel_click.message;
-					OpenUrl(val);
+					url = Config.Configs.Param.wheel_click.message;
+					OpenUrl(url);
 					break;
 				case "063600":
-					val = Config.Configs.Param.key_5.message;
-					OpenUrl(val);
+					url = Config.Configs.Param.key_5.message;
+					OpenUrl(url);
 					break;
 				case "063700":
-					val = Config.Configs.Param.key_4.message;
-					OpenUrl(val);
+					url = Config.Configs.Param.key_4.message;
+					OpenUrl(url);
 					break;
 				case "063800":
-					val = Config.Configs.Param.dpi_key.message;
-					OpenUrl(val);
+					url = Config.Configs.Param.dpi_key.message;
+					OpenUrl(url);
 					break;
 				case "062100":
-					t = Config.Configs.Param.left.preset_txt;
-					EnterPresetText(t);
+					presetText = Config.Configs.Param.left.preset_txt;
+					EnterPresetText(presetText);
 					break;
 				case "062200":
-					t = Config.Configs.Param.right.preset_txt;
-					EnterPresetText(t);
+					presetText = Config.Configs.Param.right.preset_txt;
+					EnterPresetText(presetText);
 					break;
 				case "062300":
-					t = Config.Configs.Param.wheel_click.preset_txt;
-					EnterPresetText(t);
+					presetText = Config.Configs.Param.wheel_click.preset_txt;
+					EnterPresetText(presetText);
 					break;
 				case "062600":
-					t = Config.Configs.Param.key_5.preset_txt;
-					EnterPresetText(t);
+					presetText = Config.Configs.Param.key_5.preset_txt;
+					EnterPresetText(presetText);
 					break;
 				case "062700":
-					t = Config.Configs.Param.key_4.preset_txt;
-					EnterPresetText(t);
+					presetText = Config.Configs.Param.key_4.preset_txt;
+					EnterPresetText(presetText);
 					break;
 				case "062800":
-					t = Config.Configs.Param.dpi_key.preset_txt;
-					EnterPresetText(t);
+					presetText = Config.Configs.Param.dpi_key.preset_txt;
+					EnterPresetText(presetText);
 					break;
 			}
 		}

@@ -151,7 +151,7 @@ namespace WelleTia {
                         //  多次
                         default:
                             radio_count.IsChecked = true;
-                            text_count.Text = loop.ToString();
+                            text_count.Text = loop;
                             break;
                     }
                 }
