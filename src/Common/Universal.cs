@@ -36,11 +36,11 @@ namespace WelleTia.Common
             for (int i = 0; i < hexString.Length; i++)
             {
                 string byteStr = hexString.Substring(i, 2);
-                byte bytStr = System.Convert.ToByte(byteStr, 16);
+                byte value = System.Convert.ToByte(byteStr, 16);
                 // Together with the loop's i++, this steps two characters per byte. After the
                 // bump, i / 2 is the byte index.
                 i = i + 1;
-                returnBytes[i / 2] = bytStr;
+                returnBytes[i / 2] = value;
                 
             }
             return returnBytes;
