@@ -715,20 +715,20 @@ namespace WelleTia
 
                 string fileName = Path.GetFileNameWithoutExtension(file);
 
-                string[] tempStr = fileName.Split('_');
+                string[] nameParts = fileName.Split('_');
 
 
 
                 // The number after the last '_' decides the file: "x_105.bin" beats "x_98.bin". A
                 // name without a numeric tail throws. Ties keep the first file found.
-                int temp = int.Parse(tempStr[tempStr.Length - 1]);
+                int number = int.Parse(nameParts[nameParts.Length - 1]);
 
                 // Only numbers above 0 can be picked. With no such file, the result is "" and the
                 // version read from it is also "".
-                if (temp > maxNum)
+                if (number > maxNum)
                 {
 
-                    maxNum = temp;
+                    maxNum = number;
 
                     result = file;
                 }
@@ -769,9 +769,9 @@ namespace WelleTia
             // "...=0" turns into "...=1". An empty file makes Substring throw.
             string withoutFlag = str.Substring(0, length - 1);
 
-            char flag = Config.isStartup ? '1' : '0';
+            char startupFlag = Config.isStartup ? '1' : '0';
 
-            string updated = withoutFlag + flag;
+            string updated = withoutFlag + startupFlag;
 
             Console.WriteLine("原始字符串: " + str);
             Console.WriteLine("替换后字符串: " + updated);
@@ -825,18 +825,18 @@ namespace WelleTia
             if (onOff)
             {
                 // Only shortcuts whose target equals this exe path exactly count.
-                List<string> temp = GetQuickFromFolder(sysStartPath, appAllPath);
+                List<string> quicks = GetQuickFromFolder(sysStartPath, appAllPath);
                 // The first matching shortcut is kept and the extras are deleted, so exactly one
                 // remains.
-                if (temp.Count >= 2)
+                if (quicks.Count >= 2)
                 {
-                    for (int i = 1; i < temp.Count; i++)
+                    for (int i = 1; i < quicks.Count; i++)
                     {
-                        DeleteFile(temp[i]);
+                        DeleteFile(quicks[i]);
                     }
 
                 }
-                else if (temp.Count < 1)
+                else if (quicks.Count < 1)
                 {
                     CreateShortcut(sysStartPath, Config.QuickName, appAllPath, Config.QuickName);
 
@@ -847,14 +847,14 @@ namespace WelleTia
             else
             {
 
-                List<string> temp = GetQuickFromFolder(sysStartPath, appAllPath);
+                List<string> quicks = GetQuickFromFolder(sysStartPath, appAllPath);
 
                 // Turning off removes every startup shortcut pointing at this exe.
-                if (temp.Count > 0)
+                if (quicks.Count > 0)
                 {
-                    for (int i = 0; i < temp.Count; i++)
+                    for (int i = 0; i < quicks.Count; i++)
                     {
-                        DeleteFile(temp[i]);
+                        DeleteFile(quicks[i]);
                     }
 
                 }
@@ -962,12 +962,12 @@ namespace WelleTia
         public void CreateDesktopQuick(string desktopPath = "", string quickName = "", string appPath = "")
         {
 
-            List<string> temp = GetQuickFromFolder(desktopPath, appPath);
+            List<string> quicks = GetQuickFromFolder(desktopPath, appPath);
 
 
 
             // A desktop shortcut is created only if none already targets appPath.
-            if (temp.Count < 1)
+            if (quicks.Count < 1)
             {
                 CreateShortcut(desktopPath, quickName, appPath, Config.QuickName);
 
